@@ -1,0 +1,35 @@
+using Rendara.StandardEntities;
+
+namespace BravoVia.Model.EntidadesQuatera.Productos
+{
+    /// <summary>
+    /// Code and name lookup for product denomination types; setters notify using string literals
+    /// that must match the property names.
+    /// </summary>
+    public class TipoProductoDenominacionEntity : EntidadDominioBase
+    {
+        private string _codigo;
+        private string _nombre;
+
+        public string Codigo
+        {
+            get => _codigo;
+            set
+            {
+                _codigo = value;
+                OnPropertyChanged("Codigo");
+            }
+        }
+
+
+        public string Nombre
+        {
+            get => _nombre;
+            set
+            {
+                _nombre = value;
+                OnPropertyChanged("Nombre");
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using BravoVia.Model.EntidadesQuatera.Stocks;
+using BravoVia.Resources;
+
+namespace BravoVia.Model.Operaciones.EntidadQuatera.Validaciones
+{
+  /// <summary>
+  /// Runs only the common checks.
+  /// </summary>
+  public class ValidatorTipoEstadoBloqueado : ValidatorTipoEstado
+  {
+    public ValidatorTipoEstadoBloqueado(OperacionEntity entity) : base(entity)
+    {
+    }
+
+    public override IEnumerable<string> Validar()
+    {
+      List<string> result = new List<string>();
+
+      result.AddRange(base.Validar());
+
+      return result;
+    }
+
+  }
+}
