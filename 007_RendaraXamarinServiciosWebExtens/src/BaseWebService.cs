@@ -282,9 +282,9 @@ namespace Rendara.XamarinServiciosWebExtension
             // call. Errors are swallowed because thrwoException is false, so null also means
             // failure.
             if (tipo == TypeService.Tipo2)
-                return await GetServiceBaseV2<object>(() => Instance.GetAllEntitiesV2<object>(url, this.GetToken()), false);
+                return await GetServiceBaseV2<object>(() => Instance.GetAllEntitiesV2(url, this.GetToken()), false);
             if (tipo == TypeService.Tipo3)
-                return await GetServiceBaseV3<object>(() => Instance.GetAllEntitiesV3<object>(url, this.GetToken()), false);
+                return await GetServiceBaseV3<object>(() => Instance.GetAllEntitiesV3(url, this.GetToken()), false);
             return null;
         }
 
@@ -296,9 +296,9 @@ namespace Rendara.XamarinServiciosWebExtension
         public async Task<object> PostAllEntities(string url, TypeService tipo = TypeService.Tipo3)
         {
             if (tipo == TypeService.Tipo2)
-                return await GetServiceBaseV2<object>(() => Instance.PostAllEntitiesV2<object>(url, this.GetToken()), false);
+                return await GetServiceBaseV2<object>(() => Instance.PostAllEntitiesV2(url, this.GetToken()), false);
             if (tipo == TypeService.Tipo3)
-                return await GetServiceBaseV3<object>(() => Instance.PostAllEntitiesV3<object>(url, this.GetToken()), false);
+                return await GetServiceBaseV3<object>(() => Instance.PostAllEntitiesV3(url, this.GetToken()), false);
             return null;
         }
 

@@ -1,7 +1,6 @@
 using Rendara.XamarinSqlite;
 using Rendara.XamarinSqliteBase;
 using BravoVia.Model;
-using BravoVia.Model.LocalEntities;
 using BravoVia.Model.LogModel;
 using System;
 using System.Threading.Tasks;

@@ -10,7 +10,6 @@ using BravoVia.Model.EntidadesQuatera.Envases;
 using BravoVia.Services.WebService;
 using BravoVia.ViewModels.Base;
 using BravoVia.ViewModels.Envase;
-using BravoVia.Views.Envase;
 using Xamarin.Forms;
 
 namespace BravoVia.ViewModels.Localizacion

@@ -2,7 +2,6 @@ using BravoVia.ViewModels.Base;
 using BravoVia.Model.Operaciones;
 using System;
 using System.Threading.Tasks;
-using BravoVia.Model.CategoriaOperacion;
 using System.Collections.Generic;
 using BravoVia.Resources;
 using System.Collections.ObjectModel;

@@ -22,7 +22,7 @@ using BravoVia.Resources;
 using BravoVia.ViewModels.Base;
 using Xamarin.Forms;
 using static BravoVia.Helpers.GlobalValues;
-using static BravoVia.Model.EntidadesQuatera.Consultas.HelperConsultas;
+using BravoVia.Model.EntidadesQuatera.Consultas.HelperConsultas;
 using static BravoVia.Model.EntidadesQuatera.TiposOperaciones.TipoOperacionEntity;
 
 namespace BravoVia.ViewModels.Planificacion

@@ -1,4 +1,3 @@
-using BravoVia.Model.EntidadesQuatera.Planificacion;
 using BravoVia.Model.EntidadesQuatera.Recursos;
 using BravoVia.ViewModels.Planificacion;
 

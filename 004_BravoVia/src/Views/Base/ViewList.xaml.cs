@@ -1,7 +1,5 @@
 using Rendara.StandardEntities;
-using Rendara.StandardEntities.Base.Tables;
 using Rendara.Utils;
-using Rendara.Utils.Base.Validations;
 using Rendara.XamarinViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

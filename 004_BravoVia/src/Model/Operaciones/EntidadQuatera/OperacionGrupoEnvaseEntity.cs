@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using BravoVia.Model.EntidadesQuatera.Analiticas;
-using BravoVia.Model.EntidadesQuatera.Lotes;
 
 namespace BravoVia.Model.Operaciones.EntidadQuatera
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BravoVia.Model.EntidadesQuatera.Stocks;
 using BravoVia.Resources;
 
 namespace BravoVia.Model.Operaciones.EntidadQuatera.Validaciones
