@@ -14,7 +14,7 @@ namespace BravoVia.ViewModels.Buscadores
     {
         protected override async Task<List<ProductoServicioEntity>> SearchItems()
         {
-            return (await WebService.GetAllProductos(NumberOfRegisters + 1, SearchText)).ToList();
+            return (await WebService.GetAllProductos(NumberOfRegisters + 1, SearchText, null)).ToList();
         }
     }
 }

@@ -7,7 +7,6 @@ using BravoVia.Model.Operaciones.EntidadQuatera;
 using BravoVia.Resources;
 using BravoVia.Services.WebService;
 using BravoVia.ViewModels;
-using BravoVia.ViewModels.NavigationParametersViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rendara.XamarinDialogServiceBase;
