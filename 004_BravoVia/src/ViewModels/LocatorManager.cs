@@ -52,6 +52,9 @@ namespace BravoVia.ViewModels
             Locator.Instance.Register<BuscadorEnvaseVentaViewModel>();
             Locator.Instance.Register<BuscadorEnvasesConProductoViewModel>();
             Locator.Instance.Register<OpcionesViewModel>();
+            Locator.Instance.Register<BuscadorAlmacenesViewModel>();
+            Locator.Instance.Register<BuscadorProductosViewModel>();
+            Locator.Instance.Register<BuscadorProductosResultanteViewModel>();
         }
 
         private void RegisterServices()

@@ -99,6 +99,8 @@ namespace BravoVia.Services.WebService
                     BaseWebService.ApiUri = "https://api-produccion.example";
                     break;
             }
+            // Setting: BRAVOVIA_API_URL points the app at another server, whatever the environment.
+            BaseWebService.ApiUri = Environment.GetEnvironmentVariable("BRAVOVIA_API_URL") ?? BaseWebService.ApiUri;
         }
 
         protected void CrearNuevoRestClient()
