@@ -212,7 +212,7 @@ namespace BravoVia.Views.RegistroOperaciones
         {
             IMarkupExtension extension = new BravoVia.Extensions.ImageResourceExtension
             {
-                Source = (string)Application.Current.Resources[resourceKey]
+                Source = ((FileImageSource)Application.Current.Resources[resourceKey]).File
             };
             return (ImageSource)extension.ProvideValue(null);
         }

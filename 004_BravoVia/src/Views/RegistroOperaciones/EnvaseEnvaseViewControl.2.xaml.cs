@@ -278,7 +278,7 @@ namespace BravoVia.Views.RegistroOperaciones
 
         private static ImageSource ImageFromResource(string key)
         {
-            return (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = Resource<string>(key) }).ProvideValue(null);
+            return (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = Resource<FileImageSource>(key).File }).ProvideValue(null);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace BravoVia.Views.RegistroOperaciones
 			};
 			Grid.SetColumn(btnBorrar, 1);
 			btnBorrar.Style = (Style)FindResource("DeleteItem");
-			var imageResource = new ImageResourceExtension { Source = (string)FindResource("colorDelete") };
+			var imageResource = new ImageResourceExtension { Source = ((FileImageSource)FindResource("colorDelete")).File };
 			// The markup extension is run by hand with a null service provider, since it is used
 			// outside XAML here.
 			btnBorrar.Source = (ImageSource)((IMarkupExtension)imageResource).ProvideValue(null);

@@ -197,7 +197,7 @@ namespace BravoVia.Views.RegistroOperaciones
             escandalloPicker.SetBinding(Picker.SelectedItemProperty, new Binding("EscandalloSelected"));
             gridEscandallo.Children.Add(escandalloPicker);
 
-            var deleteImage = new ImageResourceExtension { Source = (string)Resource("colorDelete") };
+            var deleteImage = new ImageResourceExtension { Source = ((FileImageSource)Resource("colorDelete")).File };
             deleteButton = new Image
             {
                 Source = (ImageSource)((IMarkupExtension)deleteImage).ProvideValue(null),

@@ -121,7 +121,7 @@ namespace BravoVia.Views.RegistroOperaciones {
             Grid.SetRow(downButton, 1);
             Grid.SetColumn(downButton, 3);
             downButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("CodigoProducto", BindingMode.OneWay, (IValueConverter)FindStaticResource("VisibilityAddButton")));
-            downButton.Source = LoadImage((string)FindStaticResource("down"));
+            downButton.Source = LoadImage(((FileImageSource)FindStaticResource("down")).File);
             downButton.WidthRequest = 20;
             downButton.HeightRequest = 20;
             downButton.Margin = new Thickness(0, 0, 5, 0);
@@ -146,7 +146,7 @@ namespace BravoVia.Views.RegistroOperaciones {
             cantidadesGrid.Children.Add(destinoLabel);
 
             Image siguienteImage = new Image();
-            siguienteImage.Source = LoadImage((string)FindStaticResource("next"));
+            siguienteImage.Source = LoadImage(((FileImageSource)FindStaticResource("next")).File);
             Grid.SetColumn(siguienteImage, 1);
             Grid.SetRow(siguienteImage, 0);
             siguienteImage.Margin = new Thickness(0, 3, 3, 3);
