@@ -1,10 +1,13 @@
 using Rendara.XamarinDialogServiceBase;
 using Rendara.XamarinNavigationServiceBase;
 using Rendara.XamarinViewModelsBase;
+using BravoVia.Controls;
+using BravoVia.Extensions;
 using BravoVia.Model.EntidadesQuatera.Envases;
 using BravoVia.Model.EntidadesQuatera.Productos;
 using BravoVia.Model.Operaciones.EntidadQuatera;
 using BravoVia.Services.WebService;
+using BravoVia.ViewModels.Buscadores;
 using BravoVia.ViewModels.Envase;
 using System;
 using System.Collections.Generic;
@@ -43,6 +46,22 @@ namespace BravoVia.Views.RegistroOperaciones
 
         private int? _idProducto;
 
+        private Grid LayoutRoot;
+        private ListView listaEnvase;
+        private CustomSearcher envaseSearcher;
+        private Entry entryCantidad;
+        private Entry entryLote;
+        private CustomSearcher productoSearcher;
+        private Label labelProducto;
+        private Label labelCantidad;
+        private Label labelLote;
+        private Button fichaEnvaseButton;
+        private Button anadirEnvaseButton;
+        private Image downButton;
+        private StackLayout busySl;
+        private ActivityIndicator busyIndicator;
+        private Label busyMessage;
+
         #endregion "Var"
 
         #region "CTOR"
@@ -73,7 +92,363 @@ namespace BravoVia.Views.RegistroOperaciones
 
         #endregion "CTOR"
 
+        /// <summary>
+        /// The header grid has nine rows, 0 to 8.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            LayoutRoot = new Grid
+            {
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+
+            listaEnvase = new ListView(ListViewCachingStrategy.RecycleElement)
+            {
+                HasUnevenRows = true,
+                Margin = new Thickness(10),
+                IsVisible = true,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalScrollBarVisibility = ScrollBarVisibility.Always
+            };
+
+            var headerGrid = new Grid();
+            for (int row = 0; row < 9; row++)
+            {
+                headerGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            }
+
+            var busqueEnvaseLabel = new Label
+            {
+                Text = Translate("BusqueEnvase"),
+                Style = Resource<Style>("StartMainListViewLabelWithColor")
+            };
+            Grid.SetRow(busqueEnvaseLabel, 0);
+            headerGrid.Children.Add(busqueEnvaseLabel);
+
+            envaseSearcher = new CustomSearcher();
+            envaseSearcher.SetBinding(CustomSearcher.DisplayValueProperty, new Binding("CodigoEnvase", BindingMode.TwoWay));
+            envaseSearcher.SetValue(CustomSearcher.ViewModelListTypeProperty, typeof(BuscadorEnvasesConProductoViewModel));
+            envaseSearcher.SetBinding(CustomSearcher.EditValueProperty, new Binding("IdEnvase", BindingMode.TwoWay));
+            Grid.SetRow(envaseSearcher, 1);
+            envaseSearcher.HorizontalOptions = LayoutOptions.FillAndExpand;
+            envaseSearcher.VerticalOptions = LayoutOptions.CenterAndExpand;
+            headerGrid.Children.Add(envaseSearcher);
+
+            var cantidadLabel = new Label
+            {
+                Text = Translate("CantidadMovimientoLabel"),
+                Style = Resource<Style>("StartMainListViewLabelWithColor"),
+                Margin = new Thickness(5, 0, 2, 0)
+            };
+            Grid.SetRow(cantidadLabel, 2);
+            headerGrid.Children.Add(cantidadLabel);
+
+            entryCantidad = new Entry
+            {
+                Style = Resource<Style>("EditViewEntry"),
+                Keyboard = Keyboard.Numeric
+            };
+            Grid.SetRow(entryCantidad, 3);
+            entryCantidad.SetBinding(Entry.TextProperty, new Binding("Cantidad"));
+            headerGrid.Children.Add(entryCantidad);
+
+            var loteLabel = new Label
+            {
+                Text = Translate("Lote"),
+                Style = Resource<Style>("StartMainListViewLabelWithColor"),
+                Margin = new Thickness(5, 0, 2, 2)
+            };
+            Grid.SetRow(loteLabel, 4);
+            headerGrid.Children.Add(loteLabel);
+
+            entryLote = new Entry();
+            Grid.SetRow(entryLote, 5);
+            entryLote.SetBinding(IsEnabledProperty, new Binding("EsDestino"));
+            entryLote.SetBinding(Entry.TextProperty, new Binding("LoteConf", BindingMode.TwoWay));
+            entryLote.Style = Resource<Style>("EditViewEntry");
+            headerGrid.Children.Add(entryLote);
+
+            var seleccioneProductoLabel = new Label
+            {
+                Text = Translate("SeleccioneProducto"),
+                Style = Resource<Style>("StartMainListViewLabelWithColor"),
+                Margin = new Thickness(5, 0, 2, 2)
+            };
+            Grid.SetRow(seleccioneProductoLabel, 6);
+            seleccioneProductoLabel.SetBinding(IsVisibleProperty, new Binding("EsDestino", BindingMode.TwoWay));
+            headerGrid.Children.Add(seleccioneProductoLabel);
+
+            productoSearcher = new CustomSearcher();
+            productoSearcher.SetBinding(CustomSearcher.DisplayValueProperty, new Binding("NombreProducto", BindingMode.TwoWay));
+            productoSearcher.SetValue(CustomSearcher.ViewModelListTypeProperty, typeof(BuscadorProductosResultanteViewModel));
+            productoSearcher.SetBinding(CustomSearcher.EditValueProperty, new Binding("IdProducto", BindingMode.TwoWay));
+            Grid.SetRow(productoSearcher, 7);
+            productoSearcher.HorizontalOptions = LayoutOptions.FillAndExpand;
+            productoSearcher.VerticalOptions = LayoutOptions.CenterAndExpand;
+            productoSearcher.SetBinding(IsVisibleProperty, new Binding("EsDestino", BindingMode.TwoWay));
+            headerGrid.Children.Add(productoSearcher);
+
+            var envaseGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetRow(envaseGrid, 8);
+            envaseGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            envaseGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            envaseGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            envaseGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            envaseGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+
+            labelProducto = CreateCurrentEnvaseLabel("CurrentEnvase.ProductoActualString", 0);
+            envaseGrid.Children.Add(labelProducto);
+
+            labelCantidad = CreateCurrentEnvaseLabel("CurrentEnvase.CantidadActualString", 1);
+            envaseGrid.Children.Add(labelCantidad);
+
+            labelLote = CreateCurrentEnvaseLabel("CurrentEnvase.LoteString", 2);
+            envaseGrid.Children.Add(labelLote);
+
+            var accionesGrid = new Grid();
+            Grid.SetRow(accionesGrid, 3);
+            accionesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(70) });
+            accionesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(23) });
+            accionesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0) });
+            accionesGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            accionesGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+            accionesGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+
+            fichaEnvaseButton = new Button
+            {
+                HorizontalOptions = LayoutOptions.End,
+                Style = Resource<Style>("HyperlinkButton")
+            };
+            Grid.SetRow(fichaEnvaseButton, 0);
+            Grid.SetColumn(fichaEnvaseButton, 3);
+            fichaEnvaseButton.SetBinding(IsVisibleProperty, new Binding("CodigoEnvase", BindingMode.OneWay, Resource<IValueConverter>("VisibilityAddButton")));
+            fichaEnvaseButton.Text = Translate("FichaEnvase");
+            fichaEnvaseButton.Padding = new Thickness(5, 0);
+            accionesGrid.Children.Add(fichaEnvaseButton);
+
+            anadirEnvaseButton = new Button
+            {
+                HorizontalOptions = LayoutOptions.End,
+                VerticalOptions = LayoutOptions.Start
+            };
+            Grid.SetRow(anadirEnvaseButton, 1);
+            Grid.SetColumn(anadirEnvaseButton, 3);
+            anadirEnvaseButton.SetBinding(IsVisibleProperty, new Binding("LoteConf", BindingMode.OneWay, Resource<IValueConverter>("VisibilityAddButton")));
+            anadirEnvaseButton.Style = Resource<Style>("AceptButton");
+            anadirEnvaseButton.Padding = new Thickness(5, 0);
+            anadirEnvaseButton.Margin = new Thickness(0, 0, 25, 0);
+            anadirEnvaseButton.BackgroundColor = Color.Transparent;
+            anadirEnvaseButton.TextColor = Resource<Color>("Verde");
+            anadirEnvaseButton.Text = Translate("GuardarEnvase");
+            accionesGrid.Children.Add(anadirEnvaseButton);
+
+            downButton = new Image();
+            Grid.SetRow(downButton, 1);
+            Grid.SetColumn(downButton, 3);
+            downButton.SetBinding(IsVisibleProperty, new Binding("LoteConf", BindingMode.OneWay, Resource<IValueConverter>("VisibilityAddButton")));
+            downButton.Source = ImageFromResource("down");
+            downButton.WidthRequest = 20;
+            downButton.HeightRequest = 20;
+            downButton.Margin = new Thickness(0, 0, 5, 0);
+            downButton.VerticalOptions = LayoutOptions.Center;
+            downButton.HorizontalOptions = LayoutOptions.End;
+            accionesGrid.Children.Add(downButton);
+
+            var origenLabel = new Label();
+            Grid.SetColumn(origenLabel, 0);
+            Grid.SetRow(origenLabel, 0);
+            origenLabel.Text = Translate("Origen");
+            origenLabel.Style = Resource<Style>("StartMainListViewLabelWithColor");
+            accionesGrid.Children.Add(origenLabel);
+
+            var destinoLabel = new Label();
+            Grid.SetColumn(destinoLabel, 3);
+            Grid.SetRow(destinoLabel, 0);
+            destinoLabel.Text = Translate("Destino");
+            destinoLabel.Style = Resource<Style>("StartMainListViewLabelWithColor");
+            accionesGrid.Children.Add(destinoLabel);
+
+            var nextImage = new Image { Source = ImageFromResource("next") };
+            Grid.SetColumn(nextImage, 1);
+            Grid.SetRow(nextImage, 0);
+            accionesGrid.Children.Add(nextImage);
+
+            var cantidadOrigenLabel = new Label();
+            Grid.SetColumn(cantidadOrigenLabel, 0);
+            Grid.SetRow(cantidadOrigenLabel, 1);
+            cantidadOrigenLabel.SetBinding(Label.TextProperty, new Binding("CantidadOrigen"));
+            cantidadOrigenLabel.HorizontalTextAlignment = TextAlignment.Center;
+            cantidadOrigenLabel.Style = Resource<Style>("StartMainListViewLabelWithColor");
+            accionesGrid.Children.Add(cantidadOrigenLabel);
+
+            var cantidadDestinoLabel = new Label();
+            Grid.SetColumn(cantidadDestinoLabel, 3);
+            Grid.SetRow(cantidadDestinoLabel, 1);
+            cantidadDestinoLabel.SetBinding(Label.TextProperty, new Binding("CantidadDestino"));
+            cantidadDestinoLabel.HorizontalTextAlignment = TextAlignment.Center;
+            cantidadDestinoLabel.Style = Resource<Style>("StartMainListViewLabelWithColor");
+            accionesGrid.Children.Add(cantidadDestinoLabel);
+
+            envaseGrid.Children.Add(accionesGrid);
+            headerGrid.Children.Add(envaseGrid);
+
+            listaEnvase.Header = headerGrid;
+            listaEnvase.ItemTemplate = new DataTemplate(CreateEnvaseViewCell);
+            LayoutRoot.Children.Add(listaEnvase);
+
+            busySl = new StackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                IsVisible = false,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center
+            };
+
+            busyIndicator = new ActivityIndicator
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                IsVisible = false,
+                IsRunning = false
+            };
+            busyMessage = new Label();
+
+            busySl.Children.Add(busyIndicator);
+            busySl.Children.Add(busyMessage);
+            LayoutRoot.Children.Add(busySl);
+
+            Content = LayoutRoot;
+        }
+
+        private static Label CreateCurrentEnvaseLabel(string path, int row)
+        {
+            var label = new Label();
+            Grid.SetRow(label, row);
+            label.SetBinding(Label.TextProperty, new Binding(path));
+            // Like the action buttons, these labels show or hide with CodigoEnvase through the
+            // VisibilityAddButton converter.
+            label.SetBinding(IsVisibleProperty, new Binding("CodigoEnvase", BindingMode.OneWay, Resource<IValueConverter>("VisibilityAddButton")));
+            label.Style = Resource<Style>("StartMainListViewLabelWithColor");
+            label.Margin = new Thickness(5, 2, 2, 2);
+            return label;
+        }
+
+        /// <summary>
+        /// Throws KeyNotFoundException if the key is absent from the application resources, and
+        /// InvalidCastException if the stored value is not a T.
+        /// </summary>
+        private static T Resource<T>(string key)
+        {
+            return (T)Application.Current.Resources[key];
+        }
+
+        private static string Translate(string key)
+        {
+            // ProvideValue gets null because the service provider goes unused here.
+            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+        }
+
+        private static ImageSource ImageFromResource(string key)
+        {
+            return (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = Resource<FileImageSource>(key) }).ProvideValue(null);
+        }
+
+		/// <summary>
+		/// Builds one list row: three 30-unit rows for container, quantity and product name, and a
+		/// 40-unit right column holding the delete button across all three rows.
+		/// </summary>
+		ViewCell CreateEnvaseViewCell()
+		{
+			var grid = new Grid
+			{
+				HorizontalOptions = LayoutOptions.FillAndExpand,
+				Padding = new Thickness(4)
+			};
+			grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+			grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+			grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+			grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+			grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
+
+			grid.Children.Add(CreateEnvaseLabel("EnvaseString", 0));
+			grid.Children.Add(CreateEnvaseLabel("CantidadString", 1));
+			grid.Children.Add(CreateEnvaseLabel("NombreProductoString", 2));
+
+			var btnBorrar = new ImageButton
+			{
+				StyleId = "btnBorrar"
+			};
+			Grid.SetColumn(btnBorrar, 1);
+			btnBorrar.Style = (Style)FindResource("DeleteItem");
+			var imageResource = new ImageResourceExtension { Source = (string)(FileImageSource)FindResource("colorDelete") };
+			// The markup extension is run by hand with a null service provider, since it is used
+			// outside XAML here.
+			btnBorrar.Source = (ImageSource)((IMarkupExtension)imageResource).ProvideValue(null);
+			Grid.SetRowSpan(btnBorrar, 3);
+			btnBorrar.Clicked += BtnBorrar_Clicked;
+			grid.Children.Add(btnBorrar);
+
+			return new ViewCell { View = grid };
+		}
+
+		Label CreateEnvaseLabel(string path, int row)
+		{
+			var label = new Label();
+			Grid.SetRow(label, row);
+			label.SetBinding(Label.TextProperty, path);
+			label.Style = (Style)FindResource("EditViewLabel");
+			return label;
+		}
+
+		/// <summary>
+		/// Walks from this view up through its parents and returns the first resource with the key,
+		/// falling back to the application resources; returns null when nothing is found, so the
+		/// casts that use it give a null style or source.
+		/// </summary>
+		object FindResource(string key)
+		{
+			for (Element element = this; element != null; element = element.Parent)
+			{
+				if (element is VisualElement visual && visual.Resources != null && visual.Resources.TryGetValue(key, out var value))
+					return value;
+			}
+
+			if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out var appValue))
+				return appValue;
+
+			return null;
+		}
+
         #region "BindableProperties"
+
+        /// <summary>
+        /// Two-way by default, so replacing the list from inside the control also updates the bound
+        /// page property. EnvaseListChanged runs only when the new list is a different reference;
+        /// adding items to the same list does not trigger it.
+        /// </summary>
+        public static readonly BindableProperty EnvaseListProperty =
+            BindableProperty.Create(propertyName: "EnvaseList", returnType: typeof(IList<OperacionEnvaseEntity>), declaringType: typeof(EnvaseEnvaseViewControl), defaultValue: default(IList<OperacionEnvaseEntity>), defaultBindingMode: BindingMode.TwoWay, propertyChanged: EnvaseListChanged);
+
+        /// <summary>
+        /// No default is given, so this is false until bound.
+        /// </summary>
+        public static readonly BindableProperty EsDestinoProperty =
+            BindableProperty.Create(propertyName: "EsDestino", returnType: typeof(bool), declaringType: typeof(EnvaseEnvaseViewControl));
+
+        /// <summary>
+        /// Defaults to 0 when unbound.
+        /// </summary>
+        public static readonly BindableProperty CantidadOrigenProperty =
+            BindableProperty.Create(propertyName: "CantidadOrigen", returnType: typeof(int), declaringType:typeof(EnvaseEnvaseViewControl));
+
+        public static readonly BindableProperty CantidadDestinoProperty =
+            BindableProperty.Create(propertyName: "CantidadDestino", returnType: typeof(int), declaringType: typeof(EnvaseEnvaseViewControl));
 
         public IList<OperacionEnvaseEntity> EnvaseList
         {
