@@ -128,6 +128,8 @@ namespace BravoVia.Views.RegistroOperaciones
 
         public DestinoVentaViewControl()
         {
+            // Builds the whole visual tree in code; the labels and buttons must exist before any
+            // binding context is applied.
             InitializeComponent();
 
             // Only the layout root binds to this control, leaving the control's own BindingContext

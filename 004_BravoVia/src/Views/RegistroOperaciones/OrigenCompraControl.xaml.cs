@@ -14,6 +14,9 @@ using Xamarin.Forms.Xaml;
 
 namespace BravoVia.Views.RegistroOperaciones
 {
+    /// <summary>
+    ///     Control asociado a la vista del origen de la compra.
+    /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrigenCompraViewControl : ContentView
     {
