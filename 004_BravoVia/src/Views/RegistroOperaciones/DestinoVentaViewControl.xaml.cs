@@ -319,7 +319,7 @@ namespace BravoVia.Views.RegistroOperaciones
         {
             IMarkupExtension extension = new BravoVia.Extensions.ImageResourceExtension
             {
-                Source = (string)(FileImageSource)Application.Current.Resources[resourceKey]
+                Source = ((FileImageSource)Application.Current.Resources[resourceKey]).File
             };
             return (ImageSource)extension.ProvideValue(null);
         }

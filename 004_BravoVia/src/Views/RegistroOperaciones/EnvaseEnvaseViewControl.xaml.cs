@@ -356,7 +356,7 @@ namespace BravoVia.Views.RegistroOperaciones
 
         private static ImageSource ImageFromResource(string key)
         {
-            return (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = Resource<FileImageSource>(key) }).ProvideValue(null);
+            return (ImageSource)((IMarkupExtension)new ImageResourceExtension { Source = Resource<FileImageSource>(key).File }).ProvideValue(null);
         }
 
 		/// <summary>
@@ -386,7 +386,7 @@ namespace BravoVia.Views.RegistroOperaciones
 			};
 			Grid.SetColumn(btnBorrar, 1);
 			btnBorrar.Style = (Style)FindResource("DeleteItem");
-			var imageResource = new ImageResourceExtension { Source = (string)(FileImageSource)FindResource("colorDelete") };
+			var imageResource = new ImageResourceExtension { Source = ((FileImageSource)FindResource("colorDelete")).File };
 			// The markup extension is run by hand with a null service provider, since it is used
 			// outside XAML here.
 			btnBorrar.Source = (ImageSource)((IMarkupExtension)imageResource).ProvideValue(null);

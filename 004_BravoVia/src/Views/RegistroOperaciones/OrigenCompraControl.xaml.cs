@@ -274,7 +274,7 @@ namespace BravoVia.Views.RegistroOperaciones
             Grid.SetRow(downButton, 1);
             Grid.SetColumn(downButton, 3);
             downButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("CodigoProducto", BindingMode.OneWay, (IValueConverter)FindStaticResource("VisibilityAddButton")));
-            downButton.Source = LoadImage((string)(FileImageSource)FindStaticResource("down"));
+            downButton.Source = LoadImage(((FileImageSource)FindStaticResource("down")).File);
             downButton.WidthRequest = 20;
             downButton.HeightRequest = 20;
             downButton.Margin = new Thickness(0, 0, 5, 0);
@@ -299,7 +299,7 @@ namespace BravoVia.Views.RegistroOperaciones
             cantidadesGrid.Children.Add(destinoLabel);
 
             Image siguienteImage = new Image();
-            siguienteImage.Source = LoadImage((string)(FileImageSource)FindStaticResource("next"));
+            siguienteImage.Source = LoadImage(((FileImageSource)FindStaticResource("next")).File);
             Grid.SetColumn(siguienteImage, 1);
             Grid.SetRow(siguienteImage, 0);
             siguienteImage.Margin = new Thickness(0, 3, 3, 3);
