@@ -163,6 +163,7 @@ namespace BravoVia.Tests
         }
 
         [Theory]
+        [InlineData(TipoCalculoAnaliticaAPartirOrigen.Sum, 10, 20, 30.0, true)]
         [InlineData(TipoCalculoAnaliticaAPartirOrigen.Avg, 10, 20, 17.5, true)]   // weighted by volume: (100*10 + 300*20) / 400
         [InlineData(TipoCalculoAnaliticaAPartirOrigen.Max, 10, 20, 20.0, true)]
         [InlineData(TipoCalculoAnaliticaAPartirOrigen.Max, 30, 20, 30.0, true)]
@@ -171,10 +172,13 @@ namespace BravoVia.Tests
         [InlineData(null, 10, 20, null, false)]                                  // unspecified: not calculated
         public void GestorCalculosAnaliticas_AplicaElCalculoDelTipo(TipoCalculoAnaliticaAPartirOrigen? calculo, double origen, double destino, double? esperado, bool calculado)
         {
+            var valorDestino = new AnaliticaValorEntity { ValorNumerico = (decimal)destino };
             var resultado = GestorCalculosAnaliticas.Calcular(new TipoOperacionTipoAnaliticaEntity { CalculoAPartirOrigen = calculo },
                 new OperacionEnvaseEntity { VolumenEnvase = 100 }, new AnaliticaValorEntity { ValorNumerico = (decimal)origen },
-                new OperacionEnvaseEntity { VolumenEnvase = 300, EsDestino = true }, new AnaliticaValorEntity { ValorNumerico = (decimal)destino });
+                new OperacionEnvaseEntity { VolumenEnvase = 300, EsDestino = true }, valorDestino);
 
+            // The result is written into the destination's value, never the origin's.
+            Assert.Same(valorDestino, resultado);
             Assert.Equal(calculado, resultado.Calculado);
             if (esperado.HasValue) Assert.Equal((decimal)esperado.Value, resultado.ValorNumerico);
         }

@@ -18,7 +18,7 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera.CalculosAnaliticas
 
 		public override AnaliticaValorEntity Calcular(OperacionEnvaseEntity operacionOrigen, AnaliticaValorEntity analiticaOrigen, OperacionEnvaseEntity operacionDestino, AnaliticaValorEntity analiticaDestino)
 		{
-			var analiticaCalculada = base.Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaOrigen);
+			var analiticaCalculada = base.Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaDestino);
 
 			// Worked example: an origin of volume 100 with value 10 and a destination of volume
 			// 300 with value 20 gives (1000 + 6000) / 400 = 17.5. The two volumes must not add up

@@ -18,7 +18,7 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera.CalculosAnaliticas
 
 		public override AnaliticaValorEntity Calcular(OperacionEnvaseEntity operacionOrigen, AnaliticaValorEntity analiticaOrigen, OperacionEnvaseEntity operacionDestino, AnaliticaValorEntity analiticaDestino)
 		{
-			var analiticaCalculada = base.Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaOrigen);
+			var analiticaCalculada = base.Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaDestino);
 
             // On a tie the destination value is kept. Because the values are equal, the result is
             // the same either way.

@@ -17,7 +17,7 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera.CalculosAnaliticas
 
 		public override AnaliticaValorEntity Calcular(OperacionEnvaseEntity operacionOrigen, AnaliticaValorEntity analiticaOrigen, OperacionEnvaseEntity operacionDestino, AnaliticaValorEntity analiticaDestino)
 		{
-			var analiticaCalculada = base.Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaOrigen);
+			var analiticaCalculada = base.Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaDestino);
 			// Marks the value as not calculated, so consumers can tell it was copied rather than
 			// derived by one of the other strategies.
 			analiticaCalculada.Calculado = false;

@@ -17,7 +17,7 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera.CalculosAnaliticas
 
 		public override AnaliticaValorEntity Calcular(OperacionEnvaseEntity operacionOrigen, AnaliticaValorEntity analiticaOrigen, OperacionEnvaseEntity operacionDestino, AnaliticaValorEntity analiticaDestino)
 		{
-			var analiticaCalculada = base.Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaOrigen);
+			var analiticaCalculada = base.Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaDestino);
 
 			// Adds the origin value to the value returned by the base calculation.
 			analiticaCalculada.ValorNumerico = analiticaCalculada.ValorNumerico + analiticaOrigen.ValorNumerico;
