@@ -1,0 +1,86 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace BravoVia.Tests
+{
+    /// <summary>
+    /// The program as start.sh runs it: the API server stand-in on a free loopback port, then the host with
+    /// the real App, fed with typed commands. Returns what the host printed.
+    /// </summary>
+    public sealed class Programa : IDisposable
+    {
+        public static readonly string Raiz = BuscarRaiz(AppContext.BaseDirectory);
+        private static readonly string Configuracion = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+
+        private readonly Process _servidor;
+        public string Api { get; }
+        public string BaseDatos { get; } = Path.Combine(Path.GetTempPath(), "bravovia-" + Guid.NewGuid().ToString("N") + ".db3");
+
+        public Programa()
+        {
+            var escucha = new TcpListener(IPAddress.Loopback, 0);
+            escucha.Start();
+            Api = "http://127.0.0.1:" + ((IPEndPoint)escucha.LocalEndpoint).Port;
+            escucha.Stop();
+            _servidor = Iniciar("stubs/ApiServer", "BravoVia.ApiServer.dll", "--urls " + Api);
+            using (var cliente = new HttpClient())
+                for (int i = 0; ; i++)
+                {
+                    try
+                    {
+                        if (cliente.GetStringAsync(Api + "/api/v3/conexion/").Result == "true")
+                            break;
+                    }
+                    catch (AggregateException) when (i < 100)
+                    {
+                        Thread.Sleep(200);
+                    }
+                }
+        }
+
+        /// <summary>
+        /// One run of the host, from its start to `quit`, with this server and database.
+        /// </summary>
+        public string Correr(params string[] ordenes)
+        {
+            var host = Iniciar("stubs/BravoVia.Host", "BravoVia.Host.dll", "", ("BRAVOVIA_API_URL", Api), ("BRAVOVIA_DB", BaseDatos));
+            foreach (var orden in ordenes)
+                host.StandardInput.WriteLine(orden);
+            host.StandardInput.WriteLine("quit");
+            var salida = host.StandardOutput.ReadToEndAsync();
+            if (!host.WaitForExit(180000))
+                host.Kill(true);
+            return salida.Result;
+        }
+
+        public void Detener() => _servidor.Kill(true);
+
+        public void Dispose()
+        {
+            if (!_servidor.HasExited)
+                _servidor.Kill(true);
+            File.Delete(BaseDatos);
+        }
+
+        private static Process Iniciar(string proyecto, string dll, string argumentos, params (string, string)[] entorno)
+        {
+            var inicio = new ProcessStartInfo("dotnet", Path.Combine(Raiz, proyecto, "bin", Configuracion, "net10.0", dll) + " " + argumentos)
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            foreach (var (nombre, valor) in entorno)
+                inicio.Environment[nombre] = valor;
+            return Process.Start(inicio);
+        }
+
+        private static string BuscarRaiz(string carpeta) =>
+            File.Exists(Path.Combine(carpeta, "BravoVia.sln")) ? carpeta : BuscarRaiz(Path.GetDirectoryName(carpeta.TrimEnd('/')));
+    }
+}
