@@ -64,7 +64,14 @@ namespace BravoVia.Host
                 // Mientras no llega una orden, el hilo de la interfaz sigue trabajando.
                 if (!lineas.TryTake(out var orden, 0))
                 {
+                    // Una alerta que llega sin orden de por medio se muestra en cuanto llega, como en el teléfono.
+                    var alerta = _alertas.LastOrDefault();
                     _bucle.EjecutarUno(20);
+                    if (_alertas.LastOrDefault() != alerta && _alertas.Count > 0)
+                    {
+                        Esperar();
+                        _pantalla.Imprimir();
+                    }
                     continue;
                 }
                 orden = orden.Trim();

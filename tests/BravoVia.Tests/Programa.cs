@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 
 namespace BravoVia.Tests
@@ -15,7 +16,7 @@ namespace BravoVia.Tests
     public sealed class Programa : IDisposable
     {
         public static readonly string Raiz = BuscarRaiz(AppContext.BaseDirectory);
-        private static readonly string Configuracion = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        private static readonly string Configuracion = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
 
         private readonly Process _servidor;
         public string Api { get; }
@@ -28,6 +29,7 @@ namespace BravoVia.Tests
             Api = "http://127.0.0.1:" + ((IPEndPoint)escucha.LocalEndpoint).Port;
             escucha.Stop();
             _servidor = Iniciar("stubs/ApiServer", "BravoVia.ApiServer.dll", "--urls " + Api);
+            _servidor.BeginOutputReadLine();
             using (var cliente = new HttpClient())
                 for (int i = 0; ; i++)
                 {
@@ -44,21 +46,41 @@ namespace BravoVia.Tests
         }
 
         /// <summary>
-        /// One run of the host, from its start to `quit`, with this server and database.
+        /// One run of the host, from its start to `quit`, with this server and database. The command
+        /// `!detener` stops the server once the host has shown the screen of the command before it.
         /// </summary>
         public string Correr(params string[] ordenes)
         {
             var host = Iniciar("stubs/BravoVia.Host", "BravoVia.Host.dll", "", ("BRAVOVIA_API_URL", Api), ("BRAVOVIA_DB", BaseDatos));
-            foreach (var orden in ordenes)
-                host.StandardInput.WriteLine(orden);
+            var salida = new StringBuilder();
+            host.OutputDataReceived += (s, e) => { lock (salida) salida.Append(e.Data).Append('\n'); };
+            host.BeginOutputReadLine();
+            for (int i = 0; i < ordenes.Length; i++)
+            {
+                if (ordenes[i] != "!detener")
+                {
+                    host.StandardInput.WriteLine(ordenes[i]);
+                    continue;
+                }
+                // The host has answered the command before once its echo is out and its output stays still.
+                for (string antes = null; ; Thread.Sleep(1500))
+                {
+                    string ahora;
+                    lock (salida) ahora = salida.ToString();
+                    if (ahora == antes && ahora.Contains("> " + ordenes[i - 1]))
+                        break;
+                    antes = ahora;
+                }
+                Detener();
+            }
             host.StandardInput.WriteLine("quit");
-            var salida = host.StandardOutput.ReadToEndAsync();
             if (!host.WaitForExit(180000))
                 host.Kill(true);
-            return salida.Result;
+            host.WaitForExit();
+            lock (salida) return salida.ToString();
         }
 
-        public void Detener() => _servidor.Kill(true);
+        private void Detener() => _servidor.Kill(true);
 
         public void Dispose()
         {
