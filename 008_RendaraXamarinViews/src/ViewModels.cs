@@ -2,7 +2,9 @@ using Rendara.StandardEntities;
 using Rendara.StandardEntitiesBase;
 using Rendara.XamarinDialogServiceBase;
 using Rendara.XamarinNavigationServiceBase;
+using Rendara.XamarinLogBase;
 using Rendara.XamarinViewModelsBase;
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -249,6 +251,10 @@ namespace Rendara.XamarinViewModels
                     ShowNoSeHanEncontradoItemsMessage();
                 }
                 Items = lista;
+            }
+            catch (Exception ex)
+            {
+                Locator.Instance.Resolve<ILogManager>()?.WriteLogErr(GetType().ToString(), nameof(SearchItems), ex);
             }
             finally
             {
