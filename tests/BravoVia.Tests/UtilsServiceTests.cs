@@ -221,5 +221,26 @@ namespace BravoVia.Tests
         {
             Assert.False(await S.SendFileToAzure("suscripcion", new byte[] { 1 }, nombre, "modulo"));
         }
+    
+
+        [Fact]
+        public async Task SendFileToAzure_SubeElFicheroAlContenedorDeLaSuscripcion()
+        {
+            Assert.True(await S.SendFileToAzure("Bodega", new byte[] { 1, 2, 3 }, "foto.png", "modulo", "sub"));
+            Assert.Equal(new byte[] { 1, 2, 3 }, await Rendara.AzureStorage.AzureStorage.ObtenerBlob(Rendara.AzureStorage.AzureStorage.StorageAccount.Default, "bodega", "modulo/sub/foto.png"));
+        }
+
+        [Fact]
+        public async Task EnvioEmail_LoEntregaAlServidorConElTokenDeLaSesion()
+        {
+            using var programa = new Programa();
+            Environment.SetEnvironmentVariable("BRAVOVIA_API_URL", programa.Api);
+            Locator.Instance.Register<Rendara.XamarinServiciosWebExtensionBase.IBaseWebService, BravoVia.Services.WebService.WebService>();
+            var sesion = await new System.Net.Http.HttpClient().GetStringAsync(programa.Api + "/api/v2/seguridadinternet/login?suscripcion=bodega&usuario=ana&password=1234");
+            var token = Newtonsoft.Json.Linq.JObject.Parse(sesion)["response"].ToString();
+
+            Assert.True(await S.EnvioEmail("cuerpo", "asunto", "ana@bodega.es", new[] { "luis@bodega.es" }, token));
+            Assert.False(await S.EnvioEmail("cuerpo", "asunto", "ana@bodega.es", new[] { "luis@bodega.es" }, "caducado"));
+        }
     }
 }
