@@ -61,6 +61,7 @@ namespace BravoVia.Model.Operaciones
                 OnPropertyChanged(nameof(IdEnvase));
             } 
         }
+        [JsonProperty]
         public string Producto { get => _producto;
             set 
             { 
@@ -167,6 +168,7 @@ namespace BravoVia.Model.Operaciones
             }
         }
         public int IdTipoOperacion { get => _idTipoOperacion; set { _idTipoOperacion = value; OnPropertyChanged(nameof(IdTipoOperacion)); } }
+        [JsonProperty]
         public bool EsDestino
         {
             get => _esDestino;
