@@ -645,7 +645,8 @@ namespace BravoVia.ApiServer
             }
             foreach (var fila in operacion.Objetos("OperacionesRecursos"))
             {
-                var recurso = Existente(recursos, fila.I("IdRecurso") > 0 ? fila.I("IdRecurso") : fila.V("Recurso").I("Id"), "El recurso");
+                // El cliente manda en IdRecurso el tipo de recurso (RecursosViewControl.ConvertRecurso); el recurso es el de Recurso.
+                var recurso = Existente(recursos, fila.V("Recurso").I("Id") > 0 ? fila.V("Recurso").I("Id") : fila.I("IdRecurso"), "El recurso");
                 fila["IdRecurso"] = recurso.Id();
                 fila["Recurso"] = recurso.Copia();
             }

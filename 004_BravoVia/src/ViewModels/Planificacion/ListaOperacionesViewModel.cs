@@ -145,8 +145,8 @@ namespace BravoVia.ViewModels.Planificacion
             await LoadPersonas();
 
             SeleccionIntervalo = false;// no permite seleccionar intervalo de fecha
-            FechaDesdeSelected = DateTime.Now;
-            FechaHastaSelected = DateTime.Now;
+            FechaDesdeSelected = DateTime.Today;
+            FechaHastaSelected = DateTime.Today;
             // Status Id 0 is the default filter selection.
             EstadoSelected = GlobalValues.EstadoOperacionesList.Where(e => e.Id == 0).FirstOrDefault();
             Persona = PersonasEnumerable.FirstOrDefault(p => p.Nombre.Equals(GlobalValues.TokenUsuario.FullName));           

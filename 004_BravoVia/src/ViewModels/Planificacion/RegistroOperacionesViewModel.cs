@@ -610,12 +610,12 @@ namespace BravoVia.ViewModels.Planificacion
         {
             if (FechaPlanificacionSelected.HasValue)
             {
-                FechaPlanificacionSelected = FechaPlanificacionSelected.Value.Add(HoraPlanificacion);
+                FechaPlanificacionSelected = FechaPlanificacionSelected.Value.Date.Add(HoraPlanificacion);
             }
 
             if (FechaUTCSelected.HasValue)
             {
-                FechaUTCSelected = FechaUTCSelected.Value.Add(HoraUTC);
+                FechaUTCSelected = FechaUTCSelected.Value.Date.Add(HoraUTC);
             }
         }
 
@@ -631,9 +631,8 @@ namespace BravoVia.ViewModels.Planificacion
                         Entity.Id = OpSelected.Id;
 
                     // The chosen hour is added to the date before the UTC conversion below.
-                    // Example: date 10/03 00:00 plus 08:30 gives 10/03 08:30 local time. Each call
-                    // adds the hour again, so a second save without reloading shifts the time once
-                    // more.
+                    // Example: date 10/03 plus 08:30 gives 10/03 08:30 local time. The hour goes on
+                    // the day alone, so a second save without reloading gives the same time.
                     TimeOperation();
 
                     
@@ -1043,7 +1042,7 @@ namespace BravoVia.ViewModels.Planificacion
             {
                 FechaPlanificacionAux = OpSelected.FechaPlanificacionUTC;
                 FechaPlanificacionSelected = FechaPlanificacionAux;
-                HoraPlanificacion = (FechaPlanificacionSelected.Value).TimeOfDay;
+                HoraPlanificacion = OpSelected.FechaPlanificacionUTC.Value.TimeOfDay;
                 VisibilityHoraPlanificacion = true;
                 OpacityFechaPlanificacion = 1;
             }
@@ -1181,7 +1180,7 @@ namespace BravoVia.ViewModels.Planificacion
                         CantidadOrigen = -(int)EnvaseListShowOrigen.Sum(e => e.VolumenTrasiego);
                         break;
                     case TipoProcesoOrigen.Compra:
-                        CantidadOrigen = -OpCompraList.Sum(v => Convert.ToInt32(v.Unidades));
+                        CantidadOrigen = OpCompraList.Sum(v => Convert.ToInt32(v.Unidades));
                         break;
                     default:
                         break;

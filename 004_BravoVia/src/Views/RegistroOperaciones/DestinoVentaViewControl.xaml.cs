@@ -541,16 +541,16 @@ namespace BravoVia.Views.RegistroOperaciones
 
         private void BtnBorrar_Clicked(object sender, EventArgs e)
         {
-            // The row's position in ItemsSource is used to index Lista, which relies on both lists
-            // always being appended and removed together in the same order.
+            // The row's position in ItemsSource gives the removed line; Lista only holds the sales
+            // added here, so a line loaded with the operation has no entry there.
             var aux = ((IList<OperacionVentaEntity>)listaVenta.ItemsSource).IndexOf((sender as ImageButton).BindingContext as OperacionVentaEntity);
 
-            var op = Lista[aux];
+            var op = ((IList<OperacionVentaEntity>)listaVenta.ItemsSource)[aux];
             // Subtract the units of the removed sale so CantidadDestino keeps matching the sum of
             // the remaining entries.
             CantidadDestino -= (int)op.Unidades;
 
-            Lista.RemoveAt(aux);
+            Lista.RemoveAll(w => w.Id == op.IdVentaDetalle);
 
             ((IList<OperacionVentaEntity>)listaVenta.ItemsSource).Remove((sender as ImageButton).BindingContext as OperacionVentaEntity);
 

@@ -544,13 +544,12 @@ namespace BravoVia.Views.RegistroOperaciones
 
         private void BtnBorrar_Clicked(object sender, EventArgs e)
         {
-            // Lista and the bound ItemsSource are treated as parallel lists: the tapped row's
-            // index in one is used to remove from the other, so both must keep the same order and
-            // length.
+            // The tapped row's index in the bound ItemsSource gives the removed line; Lista only
+            // holds the purchases added here, so a line loaded with the operation has no entry there.
             int index = ((IList<OperacionCompraEntity>)listaCompra.ItemsSource).IndexOf((OperacionCompraEntity)((ImageButton)sender).BindingContext);
 
-            var removeEntityX = Lista[index];
-            Lista.RemoveAt(index);
+            var removeEntityX = ((IList<OperacionCompraEntity>)listaCompra.ItemsSource)[index];
+            Lista.RemoveAll(w => w.Id == removeEntityX.IdDetalleCompra);
             // Keeps CantidadOrigen as the sum of Unidades of the listed purchases, mirroring the
             // addition in ConvertOpCompra; the fraction is truncated on both sides, e.g. 2.7 units
             // adds and removes 2.
