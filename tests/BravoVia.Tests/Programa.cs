@@ -15,7 +15,7 @@ namespace BravoVia.Tests
     public sealed class Programa : IDisposable
     {
         public static readonly string Raiz = BuscarRaiz(AppContext.BaseDirectory);
-        private static readonly string Configuracion = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        private static readonly string Configuracion = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
 
         private readonly Process _servidor;
         public string Api { get; }
