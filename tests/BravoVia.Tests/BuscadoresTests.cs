@@ -12,16 +12,12 @@ namespace BravoVia.Tests
         /// <summary>
         /// Logs in and opens a new operation (Registro de operaciones, add button).
         /// </summary>
-        static readonly string[] NuevaOperacion = { "type 3 bodega", "type 5 ana", "type 7 1234", "tap 10", "tap 1", "tap 11" };
+        static readonly string[] NuevaOperacion = SesionTests.Entrar.Concat(new[] { "tap 1", "tap 11" }).ToArray();
 
         /// <summary>
         /// Runs the commands in a new operation and returns the screen printed after each of them.
         /// </summary>
-        static string[] Pantallas(params string[] ordenes)
-        {
-            using var programa = new Programa();
-            return programa.Correr(NuevaOperacion.Concat(ordenes).ToArray()).Split("\n> ").Skip(1 + NuevaOperacion.Length).ToArray();
-        }
+        static string[] Pantallas(params string[] ordenes) => Programa.Pantallas(NuevaOperacion, ordenes);
 
         [Fact]
         public void EnvasesConProducto_LlenaElEnvaseYLaXLoBorra()

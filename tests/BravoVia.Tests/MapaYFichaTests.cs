@@ -9,16 +9,10 @@ namespace BravoVia.Tests
     /// </summary>
     public class MapaYFichaTests
     {
-        static readonly string[] Entrar = { "type 3 bodega", "type 5 ana", "type 7 1234", "tap 10" };
-
         /// <summary>
         /// Logs in, runs the commands and returns the screen printed after each of them.
         /// </summary>
-        static string[] Pantallas(params string[] ordenes)
-        {
-            using var programa = new Programa();
-            return programa.Correr(Entrar.Concat(ordenes).ToArray()).Split("\n> ").Skip(1 + Entrar.Length).ToArray();
-        }
+        static string[] Pantallas(params string[] ordenes) => Programa.Pantallas(SesionTests.Entrar, ordenes);
 
         [Fact]
         public void J15_Mapa_PasaDeAreaYAbreLaLocalizacion()

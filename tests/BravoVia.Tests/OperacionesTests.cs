@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Xunit;
+using static BravoVia.Tests.Programa;
 
 namespace BravoVia.Tests
 {
@@ -15,22 +16,13 @@ namespace BravoVia.Tests
         /// Logs in as ana (person Ana Pérez) and opens Registro de operaciones: her two seed operations, the
         /// add button is element 11.
         /// </summary>
-        static readonly string[] Ana = { "type 3 bodega", "type 5 ana", "type 7 1234", "tap 10", "tap 1" };
+        static readonly string[] Ana = SesionTests.Entrar.Append("tap 1").ToArray();
 
         /// <summary>
         /// Logs in as luis, a user without a person (the login warns), and opens Registro de operaciones: no
         /// responsible, no rows, the add button is element 9.
         /// </summary>
         static readonly string[] Luis = { "type 3 bodega", "type 5 luis", "type 7 abcd", "tap 10", "ok", "tap 1" };
-
-        /// <summary>
-        /// Runs the commands after the login and returns the screen printed after each of them.
-        /// </summary>
-        static string[] Pantallas(string[] entrada, params string[] ordenes)
-        {
-            using var programa = new Programa();
-            return programa.Correr(entrada.Concat(ordenes).ToArray()).Split("\n> ").Skip(1 + entrada.Length).ToArray();
-        }
 
         /// <summary>
         /// A seed date (UTC) as the list row shows it, in local time.

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -78,6 +79,16 @@ namespace BravoVia.Tests
                 host.Kill(true);
             host.WaitForExit();
             lock (salida) return salida.ToString();
+        }
+
+        /// <summary>
+        /// With a new server and database: runs the entry commands (a login, say), then the commands, and returns
+        /// the screen printed after each of the latter.
+        /// </summary>
+        public static string[] Pantallas(string[] entrada, params string[] ordenes)
+        {
+            using var programa = new Programa();
+            return programa.Correr(entrada.Concat(ordenes).ToArray()).Split("\n> ").Skip(1 + entrada.Length).ToArray();
         }
 
         private void Detener() => _servidor.Kill(true);
