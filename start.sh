@@ -11,6 +11,7 @@ node_modules/.bin/azurite-blob --silent --skipApiVersionCheck --blobHost 127.0.0
 azurite=$!
 dotnet stubs/ApiServer/bin/Debug/net10.0/BravoVia.ApiServer.dll --urls http://127.0.0.1:5080 >/dev/null &
 api=$!
-trap 'kill $azurite $api 2>/dev/null || true' EXIT
+# Azurite closes its port on the first signal and ends on the second.
+trap 'kill $azurite $api 2>/dev/null || true; sleep 1; kill $azurite 2>/dev/null || true' EXIT
 until curl -sf http://127.0.0.1:5080/api/v3/conexion/ >/dev/null; do sleep 0.3; done
 BRAVOVIA_API_URL=http://127.0.0.1:5080 dotnet stubs/BravoVia.Host/bin/Debug/net10.0/BravoVia.Host.dll

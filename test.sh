@@ -7,5 +7,6 @@ cd "$(dirname "$0")"
 mkdir -p .azurite
 node_modules/.bin/azurite-blob --silent --skipApiVersionCheck --blobHost 127.0.0.1 --blobPort 10000 --location .azurite &
 azurite=$!
-trap 'kill $azurite 2>/dev/null || true' EXIT
+# Azurite closes its port on the first signal and ends on the second.
+trap 'kill $azurite 2>/dev/null || true; sleep 1; kill $azurite 2>/dev/null || true' EXIT
 dotnet test BravoVia.sln

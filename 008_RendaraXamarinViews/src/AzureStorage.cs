@@ -1,6 +1,7 @@
 using Azure;
 using Azure.Storage.Blobs;
 using Azure.Storage.Blobs.Models;
+using Rendara.XamarinSqlite;
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -63,6 +64,11 @@ namespace Rendara.AzureStorage
     {
         public async Task<bool> EnviarDatosDiagnostico(string nombreApp, string fileName, string filePath, string suscripcion, int numeroDispositivo)
         {
+            // Las filas aún en el WAL pasan al fichero principal antes de leerlo.
+            using (await SqliteDatabaseCreatorService.Mutex.LockAsync())
+            {
+                await SqliteDatabaseCreatorService.Conexion.ExecuteScalarAsync<int>("PRAGMA wal_checkpoint(TRUNCATE)");
+            }
             using (var fichero = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 return await AzureStorage.CargarBlob(AzureStorage.StorageAccount.Default, suscripcion.ToLower(), $"{nombreApp}/{numeroDispositivo}/{fileName}", fichero, "application/octet-stream");

@@ -183,9 +183,9 @@ namespace Rendara.XamarinViewModels
         protected virtual int NumberOfRegisters => 100;
 
         /// <summary>
-        /// Puede ser null mientras no se haya escrito nada.
+        /// Empieza vacío, como el texto de una barra de búsqueda.
         /// </summary>
-        public string SearchText { get; set; }
+        public string SearchText { get; set; } = string.Empty;
 
         public ICommand SearchCommand { get; private set; }
 

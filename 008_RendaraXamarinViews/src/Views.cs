@@ -9,21 +9,8 @@ namespace Rendara.XamarinViews
     /// </summary>
     public class ViewBase : ContentPage
     {
-        private bool _controlesBase;
-
-        /// <summary>
-        /// Las páginas que no lo han hecho en su constructor reciben el indicador al aparecer.
-        /// </summary>
-        protected override void OnAppearing()
-        {
-            if (!_controlesBase)
-                CreateBaseControls(Content);
-            base.OnAppearing();
-        }
-
         protected void CreateBaseControls(View content)
         {
-            _controlesBase = true;
             var indicador = new ActivityIndicator();
             indicador.SetBinding(ActivityIndicator.IsRunningProperty, "Busy");
             var mensaje = new Label { HorizontalTextAlignment = TextAlignment.Center };

@@ -37,15 +37,14 @@ namespace BravoVia.ApiServer
         readonly Dictionary<string, Sesion> sesiones = new Dictionary<string, Sesion>();
         readonly List<JObject> suscripciones, personas, almacenes, tiposAnaliticas, productosServicio, productosAgricolas, areas,
             localizaciones = new List<JObject>(), secciones = new List<JObject>(), envases, recursos, tiposOperaciones, escandallos,
-            compras, ventas, operaciones = new List<JObject>(), lotes = new List<JObject>(), dispositivos = new List<JObject>(),
-            correos = new List<JObject>();
+            compras, ventas, operaciones = new List<JObject>(), lotes = new List<JObject>(), dispositivos = new List<JObject>();
         int ultimaOperacion, ultimaFila, ultimoLote, ultimoDispositivo;
 
         /// <summary>
         /// Carga la semilla, completa los nombres que dependen de otros registros y guarda las operaciones de la semilla
         /// por el mismo camino que las que llegan por POST.
         /// </summary>
-        public DatosServidor(string textoSemilla, string? culturaFechas)
+        public DatosServidor(string textoSemilla)
         {
             semilla = (JObject)Json.Leer(textoSemilla);
             List<JObject> Lista(string nombre) => semilla.Objetos(nombre).ToList();
@@ -63,8 +62,8 @@ namespace BravoVia.ApiServer
             compras = Lista("Compras");
             ventas = Lista("Ventas");
 
-            // Culturas con que se prueban las fechas de las consultas: la configurada (o la del proceso), es-ES e invariante.
-            culturas = new[] { string.IsNullOrEmpty(culturaFechas) ? CultureInfo.CurrentCulture : CultureInfo.GetCultureInfo(culturaFechas),
+            // Culturas con que se prueban las fechas de las consultas: la del proceso, es-ES e invariante.
+            culturas = new[] { CultureInfo.CurrentCulture,
                 CultureInfo.GetCultureInfo("es-ES"), CultureInfo.InvariantCulture, CultureInfo.GetCultureInfo("en-US") }.Distinct().ToList();
 
             foreach (var almacen in almacenes) almacen["DisplayValue"] = almacen.S("Codigo");
@@ -221,9 +220,9 @@ namespace BravoVia.ApiServer
 
         /// <summary>
         /// Comprueba suscripción, usuario y contraseña y abre una sesión con un token aleatorio. Con validarpersona, la
-        /// persona enlazada al usuario (si tiene) debe existir; con sesion=true se reutiliza el token abierto del usuario.
+        /// persona enlazada al usuario (si tiene) debe existir.
         /// </summary>
-        public string Login(string? suscripcion, string? usuario, string? password, bool validarPersona, bool reutilizarSesion, string? aplicacion)
+        public string Login(string? suscripcion, string? usuario, string? password, bool validarPersona, string? aplicacion)
         {
             var sus = suscripciones.FirstOrDefault(s => string.Equals(s.S("Nombre"), suscripcion, StringComparison.OrdinalIgnoreCase))
                 ?? throw new FalloPeticion(404, $"La suscripción '{suscripcion}' no existe");
@@ -231,8 +230,6 @@ namespace BravoVia.ApiServer
             if (usu == null || usu.S("Password") != password) throw new FalloPeticion(401, "Usuario o contraseña incorrectos");
             if (validarPersona && usu.I("IdPersona") > 0 && Buscar(personas, usu.I("IdPersona")) == null)
                 throw new FalloPeticion(409, "La persona asociada al usuario no existe");
-            var abierta = sesiones.Values.FirstOrDefault(s => s.Usuario == usu && s.Aplicacion == aplicacion);
-            if (reutilizarSesion && abierta != null) return abierta.Token;
             var token = Convert.ToHexString(RandomNumberGenerator.GetBytes(24)).ToLowerInvariant();
             sesiones[token] = new Sesion(token, sus, usu, aplicacion, DateTime.UtcNow);
             return token;
@@ -283,19 +280,13 @@ namespace BravoVia.ApiServer
         }
 
         /// <summary>
-        /// Guarda el correo recibido ({"mailItem": MailMessage, "origen": n}) y lo anota en la consola.
+        /// Recibe el correo ({"mailItem": MailMessage, "origen": n}) y lo anota en la consola.
         /// </summary>
         public bool GuardarCorreo(Sesion sesion, JToken? cuerpo)
         {
             var correo = cuerpo.V("mailItem") as JObject ?? throw new FalloPeticion(400, "Falta mailItem");
-            var para = correo.Objetos("To").Select(d => d.S("Address")).ToList();
-            correos.Add(new JObject
-            {
-                ["Id"] = correos.Count + 1, ["Fecha"] = DateTime.UtcNow, ["Usuario"] = sesion.Usuario.S("UserName"), ["Origen"] = cuerpo.I("origen"),
-                ["De"] = correo.V("From").S("Address"), ["Para"] = new JArray(para), ["Asunto"] = correo.S("Subject"),
-                ["Cuerpo"] = correo.S("Body"), ["Adjuntos"] = correo.A("Attachments").Count
-            });
-            Console.WriteLine($"Correo {correos.Count} de {correo.V("From").S("Address")} para {string.Join(", ", para)}: {correo.S("Subject")}");
+            var para = correo.Objetos("To").Select(d => d.S("Address"));
+            Console.WriteLine($"Correo de {correo.V("From").S("Address")} para {string.Join(", ", para)}: {correo.S("Subject")}");
             return true;
         }
 
@@ -645,10 +636,7 @@ namespace BravoVia.ApiServer
             }
             foreach (var fila in operacion.Objetos("OperacionesRecursos"))
             {
-                // El cliente manda en IdRecurso el tipo de recurso (RecursosViewControl.ConvertRecurso); el recurso es el de Recurso.
-                var recurso = Existente(recursos, fila.V("Recurso").I("Id") > 0 ? fila.V("Recurso").I("Id") : fila.I("IdRecurso"), "El recurso");
-                fila["IdRecurso"] = recurso.Id();
-                fila["Recurso"] = recurso.Copia();
+                fila["Recurso"] = Existente(recursos, fila.I("IdRecurso"), "El recurso").Copia();
             }
             foreach (var fila in operacion.Objetos("OperacionesCompras"))
             {
@@ -706,26 +694,18 @@ namespace BravoVia.ApiServer
 
         /// <summary>
         /// Búsqueda de operaciones, la más reciente primero. Filtros: estado (0 = todos), responsable, intervalo de
-        /// fechas [inicio, fin + 1 día) para que el día de fin cuente entero, un día concreto y el texto de recurso.
-        /// Con recurso o fechaSeleccion (la otra sobrecarga del cliente) responde filas OperacionesXEntity.
+        /// fechas [inicio, fin + 1 día) para que el día de fin cuente entero.
         /// </summary>
-        public JArray BuscarOperaciones(int? numItems, int? estado, int? idResponsable, string? inicio, string? fin, string? dia, string? recurso, bool comoMovimientos)
+        public JArray BuscarOperaciones(int? numItems, int? estado, int? idResponsable, string? inicio, string? fin)
         {
-            var fechas = LeerFechas(inicio, fin, dia);
+            var fechas = LeerFechas(inicio, fin);
             var lista = operaciones.Where(o => (estado is null or 0 || o.I("IdEstadoOperacion") == estado)
                 && (idResponsable is null or 0 || o.I("IdResponsable") == idResponsable)
                 && (fechas[0] == null || FechaLista(o) >= fechas[0])
-                && (fechas[1] == null || FechaLista(o) < fechas[1]!.Value.AddDays(1))
-                && (fechas[2] == null || FechaLista(o) >= fechas[2]!.Value.Date && FechaLista(o) < fechas[2]!.Value.Date.AddDays(1))
-                && o.Coincide(recurso, "NombreRecurso", "Responsable"))
+                && (fechas[1] == null || FechaLista(o) < fechas[1]!.Value.AddDays(1)))
                 .OrderByDescending(o => FechaLista(o) ?? DateTime.MinValue).ThenByDescending(o => o.Id());
-            var resultado = Limitar(lista, numItems).ToList();
-            if (comoMovimientos)
-            {
-                return new JArray(resultado.SelectMany(o => o.Objetos("OperacionesEnvases").DefaultIfEmpty().Select(f => Movimiento(o, f))));
-            }
             var estadoEnvases = EstadoEnvases();
-            return new JArray(resultado.Select(o => ParaEnviar(o, estadoEnvases)));
+            return new JArray(Limitar(lista, numItems).Select(o => ParaEnviar(o, estadoEnvases)));
         }
 
         #endregion

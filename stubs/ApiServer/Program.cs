@@ -1,5 +1,5 @@
 // Stand-in for the app's API server: the back end that BravoVia's ApiRest/ApiClient and BaseWebService call
-// (routes of shared/notes/api.md §4, the connection probe and the e-mail route). V2 routes answer the envelope
+// (the routes its ApiRest calls, the connection probe and the e-mail route). V2 routes answer the envelope
 // {"success","code","message","response"}; V3 routes answer the bare value. State lives in memory, loaded from
 // seed.json at start. Start: dotnet run --project stubs/ApiServer -- --urls http://127.0.0.1:5080
 using BravoVia.ApiServer;
@@ -9,8 +9,7 @@ var builder = WebApplication.CreateBuilder(args);
 builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
 // Sin --urls (ni ASPNETCORE_URLS) escucha solo en la interfaz local.
 if (string.IsNullOrEmpty(builder.Configuration["urls"])) builder.WebHost.UseUrls("http://127.0.0.1:5080");
-var rutaSemilla = builder.Configuration["Semilla"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
-var datos = new DatosServidor(File.ReadAllText(rutaSemilla), builder.Configuration["CulturaFechas"]);
+var datos = new DatosServidor(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
 var app = builder.Build();
 
 // Una dirección base con '/' final (Ensayo, Desarrollo) produce "//api/...": se quita la barra sobrante antes del enrutado.
@@ -85,8 +84,7 @@ app.MapGet("/api/v3/conexion", () => JsonResultado(true));
 // Seguridad (V2).
 app.MapGet("/api/v2/seguridadinternet/GetEntornoSuscripcion", (HttpContext c) => V2(() => datos.EntornoSuscripcion(Q(c, "nombreSuscripcion"))));
 app.MapGet("/api/v2/seguridadinternet/login", (HttpContext c) => V2(() => datos.Login(Q(c, "suscripcion"), Q(c, "usuario"), Q(c, "password"),
-    string.Equals(Q(c, "validarpersona"), "true", StringComparison.OrdinalIgnoreCase),
-    string.Equals(Q(c, "sesion"), "true", StringComparison.OrdinalIgnoreCase), Q(c, "aplicacion"))));
+    string.Equals(Q(c, "validarpersona"), "true", StringComparison.OrdinalIgnoreCase), Q(c, "aplicacion"))));
 app.MapGet("/api/v2/seguridadinternet/tokenUsuarioTpv", (HttpContext c) => V2(() => datos.TokenUsuario(SesionV2(c))));
 app.MapGet("/api/v2/seguridadinternet/logout", (HttpContext c) => V2(() => datos.Logout(SesionV2(c))));
 app.MapPost("/api/v2/dispositivos/saveDispositivoLocal", async (HttpContext c) =>
@@ -113,8 +111,7 @@ app.MapGet("/api/v3/operaciones", (HttpContext c) => V3(c, (s, _) => datos.Opera
 app.MapPost("/api/v3/operaciones", (HttpContext c) => V3(c, (s, cuerpo) => datos.GuardarOperacion(cuerpo), true));
 app.MapPost("/api/v3/operaciones/getnextoperaciones", (HttpContext c) => V3(c, (s, cuerpo) => datos.OperacionesSiguientes(cuerpo), true));
 app.MapGet("/api/v3/operaciones/buscar", (HttpContext c) => V3(c, (s, _) => datos.BuscarOperaciones(QEntero(c, "numItems"), QEntero(c, "estadoOperacion"),
-    QEntero(c, "idResponsable"), Q(c, "fechaSeleccionInicio"), Q(c, "fechaSeleccionFin"), Q(c, "fechaSeleccion"), Q(c, "recurso"),
-    c.Request.Query.ContainsKey("recurso") || c.Request.Query.ContainsKey("fechaSeleccion"))));
+    QEntero(c, "idResponsable"), Q(c, "fechaSeleccionInicio"), Q(c, "fechaSeleccionFin"))));
 app.MapGet("/api/v3/operacionCompra/compraEnvase", (HttpContext c) => V3(c, (s, _) => datos.Compras(null, Q(c, "searchText"), Q(c, "ultimoIdPagina"))));
 app.MapGet("/api/v3/operacionCompra/compraEnvaseById", (HttpContext c) => V3(c, (s, _) => datos.Compras(QEntero(c, "id") ?? -1, null, Q(c, "ultimoIdPagina"))));
 app.MapGet("/api/v3/operacionVenta/envaseVenta", (HttpContext c) => V3(c, (s, _) => datos.Ventas(null, Q(c, "searchText"), Q(c, "ultimoIdPagina"))));

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Rendara.XamarinViewModels;
 using Xamarin.Forms;
 
 namespace BravoVia.Host
@@ -100,12 +101,12 @@ namespace BravoVia.Host
         }
 
         /// <summary>
-        /// Hay un indicador de actividad girando en la pantalla.
+        /// Hay un indicador de actividad girando en la pantalla, o el view model de una página visible está ocupado.
         /// </summary>
         public bool Ocupada()
         {
             Componer();
-            return _lineas.Any(l => l.EndsWith("ActivityIndicator: running"));
+            return _lineas.Any(l => l.EndsWith("ActivityIndicator: running")) || _visibles.Any(p => p.BindingContext is ViewModelBase modelo && modelo.Busy);
         }
 
         public void Imprimir()
@@ -185,6 +186,9 @@ namespace BravoVia.Host
                     texto = "Editor: \"" + editor.Text + "\"" + Sugerencia(editor.Placeholder);
                     break;
                 case SearchBar busqueda:
+                    // Como el SearchView de Android, la barra empieza con el texto vacío, no null.
+                    if (busqueda.Text == null)
+                        ((IElementController)busqueda).SetValueFromRenderer(SearchBar.TextProperty, "");
                     texto = "SearchBar: \"" + busqueda.Text + "\"" + Sugerencia(busqueda.Placeholder);
                     break;
                 case Picker selector:

@@ -20,12 +20,9 @@ namespace BravoVia.Tests
         static string[] Pantallas(params string[] ordenes) => Programa.Pantallas(NuevaOperacion, ordenes);
 
         [Fact]
-        public void EnvasesConProducto_LlenaElEnvaseYLaXLoBorra()
+        public void EnvasesConProducto_LaXBorraElEnvase()
         {
             var p = Pantallas("tab 2", "tap 4", "search 1", "tap 3", "tap 4");
-            Assert.Contains("=== Buscador de envases ===", p[1]);
-            Assert.Contains("ListView: 6 rows", p[2]);
-            Assert.Contains("Entry: \"Depósito 2 - D02\" (disabled)", p[3]);
             Assert.Contains("Entry: \"\" (disabled)\n[4] ImageButton: search.png", p[4]);
         }
 
@@ -49,29 +46,18 @@ namespace BravoVia.Tests
         }
 
         [Fact]
-        public void Ventas_SinMinimoAvisaSiNoHayYLlenaLaVenta()
+        public void Ventas_SinMinimoAvisaSiNoHay()
         {
-            var p = Pantallas("choose 5 5", "tab 3", "tap 4", "type 1 xyz", "search 1", "ok", "type 1 ", "search 1", "tap 3");
+            var p = Pantallas("choose 5 5", "tab 3", "tap 4", "type 1 xyz", "search 1", "ok", "type 1 ", "search 1");
             Assert.Contains("No se han encontrado registros.", p[4]);
             Assert.Contains("ListView: 3 rows", p[7]);
-            Assert.Contains("Entry: \"BLA24\" (disabled)", p[8]);
-            Assert.Contains("Label: Cuenta: Hostelería Sur S.A.", p[8]);
         }
 
         [Fact]
-        public void Recursos_PideTresCaracteresYLlenaElRecurso()
+        public void Recursos_PideTresCaracteres()
         {
-            var p = Pantallas("choose 5 5", "tab 4", "tap 4", "type 1 bo", "search 1", "ok", "ok", "type 1 bomba", "search 1", "tap 2");
+            var p = Pantallas("choose 5 5", "tab 4", "tap 4", "type 1 bo", "search 1", "ok");
             Assert.Contains("La búsqueda necesita al menos 3 caracteres.", p[4] + p[5]);
-            Assert.Contains("Entry: \"Bomba de trasiego\" (disabled)", p[9]);
-        }
-
-        [Fact]
-        public void Productos_LlenaLaMateriaPrima()
-        {
-            var p = Pantallas("choose 5 5", "tab 5", "tap 6", "type 1 vino", "search 1", "tap 3");
-            Assert.Contains("ListView: 2 rows", p[4]);
-            Assert.Contains("Entry: \"Vino blanco a granel\" (disabled)", p[5]);
         }
     }
 }

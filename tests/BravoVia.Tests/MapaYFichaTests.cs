@@ -42,15 +42,23 @@ namespace BravoVia.Tests
         }
 
         [Fact]
+        public void J16_Localizacion_ElMismoEnvaseSeAbreOtraVez()
+        {
+            var p = Pantallas("tap 3", "tap 2", "choose 2 1", "tap 4", "back", "tap 4");
+            Assert.Contains("=== Envases ===", p[5]);
+            Assert.Contains("Label: D01", p[5]);
+        }
+
+        [Fact]
         public void J17_BuscadorEnvases_MinimoNoEncontradoYFicha()
         {
-            var p = Pantallas("tap 2", "type 1 ab", "search 1", "ok", "ok", "type 1 xyz", "search 1", "ok", "type 1 D02", "search 1", "tap 2");
-            Assert.Contains("La búsqueda necesita al menos 3 caracteres.", p[2] + p[3]);
-            Assert.Contains("No se han encontrado registros.", p[6]);
-            Assert.Contains("Row 1: D02 | Depósito 2 |", p[9]);
-            Assert.Contains("ListView: 1 rows", p[9]);
-            Assert.Contains("=== Envases ===", p[10]);
-            Assert.Contains("Label: D02", p[10]);
+            var p = Pantallas("tap 2", "search 1", "ok", "ok", "type 1 xyz", "search 1", "ok", "type 1 D02", "search 1", "tap 2");
+            Assert.Contains("La búsqueda necesita al menos 3 caracteres.", p[1] + p[2]);
+            Assert.Contains("No se han encontrado registros.", p[5]);
+            Assert.Contains("Row 1: D02 | Depósito 2 |", p[8]);
+            Assert.Contains("ListView: 1 rows", p[8]);
+            Assert.Contains("=== Envases ===", p[9]);
+            Assert.Contains("Label: D02", p[9]);
         }
 
         [Fact]

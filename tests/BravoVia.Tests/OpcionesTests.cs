@@ -1,6 +1,6 @@
 using System.IO;
-using System.Text;
 using Rendara.AzureStorage;
+using SQLite;
 using Xunit;
 
 namespace BravoVia.Tests
@@ -15,11 +15,18 @@ namespace BravoVia.Tests
         public void Diagnostico_SubeLaBaseDeDatosAlContenedorDeLaSuscripcion()
         {
             using var programa = new Programa();
-            var salida = programa.Correr(SesionTests.Entrar[0], SesionTests.Entrar[1], SesionTests.Entrar[2], SesionTests.Entrar[3], "tap 4", "tap 2");
+            var salida = programa.Correr(SesionTests.Entrar[0], SesionTests.Entrar[1], "type 7 mala", "tap 10", "ok", SesionTests.Entrar[2], SesionTests.Entrar[3], "tap 4", "tap 2");
             Assert.Contains("! Alert: Diagnóstico enviado.", salida);
 
-            var blob = AzureStorage.ObtenerBlob(AzureStorage.StorageAccount.Default, "bodega", "AppBravoVia/1/" + Path.GetFileName(programa.BaseDatos)).Result;
-            Assert.StartsWith("SQLite format 3", Encoding.ASCII.GetString(blob, 0, 15));
+            // The blob holds the rows still in the WAL too: the failed login's Log row and the credentials.
+            var copia = Path.GetTempFileName();
+            File.WriteAllBytes(copia, AzureStorage.ObtenerBlob(AzureStorage.StorageAccount.Default, "bodega", "AppBravoVia/1/" + Path.GetFileName(programa.BaseDatos)).Result);
+            using (var conexion = new SQLiteConnection(copia))
+            {
+                Assert.Equal(1, conexion.ExecuteScalar<int>("select count(*) from Log"));
+                Assert.Equal(1, conexion.ExecuteScalar<int>("select count(*) from Credenciales"));
+            }
+            File.Delete(copia);
         }
 
         [Fact]

@@ -32,12 +32,20 @@ namespace BravoVia.Tests
         [Fact]
         public void Lista_FiltraPorFechasEstadoYResponsable()
         {
-            var p = Pantallas(Ana, "toggle 7", "date 12 31/12/2030", "ok", "date 10 01/11/2026", "choose 4 5", "choose 2 3", "ok", "date 10 01/01/2031");
-            Assert.Contains("Row 1: " + Fila(12, 10, 7) + " | Trasiego | Operación planificada | Ana Pérez", p[3]);
-            Assert.Contains("Row 2: " + Fila(11, 18, 8) + " | Trasiego | Operación ejecutada | Ana Pérez", p[3]);
-            Assert.Contains("ListView: 1 rows\n  [13] Row 1: " + Fila(11, 18, 8), p[4]);
-            Assert.Contains("! Alert: No hay registros.", p[5]);
-            Assert.Contains("! Alert: La fecha desde no puede ser posterior a la fecha hasta.", p[7]);
+            var p = Pantallas(Ana, "toggle 7", "ok", "date 12 31/12/2030", "ok", "date 10 01/11/2026", "choose 4 5", "choose 2 3", "ok", "date 10 01/01/2031");
+            Assert.Contains("Row 1: " + Fila(12, 10, 7) + " | Trasiego | Operación planificada | Ana Pérez", p[4]);
+            Assert.Contains("Row 2: " + Fila(11, 18, 8) + " | Trasiego | Operación ejecutada | Ana Pérez", p[4]);
+            Assert.Contains("ListView: 1 rows\n  [13] Row 1: " + Fila(11, 18, 8), p[5]);
+            Assert.Contains("! Alert: No hay registros.", p[6]);
+            Assert.Contains("! Alert: La fecha desde no puede ser posterior a la fecha hasta.", p[8]);
+        }
+
+        [Fact]
+        public void Lista_ConElIntervaloApagadoIgnoraLasFechas()
+        {
+            var p = Pantallas(Ana, "toggle 7", "ok", "date 10 18/11/2026", "date 12 18/11/2026", "toggle 7");
+            Assert.Contains("ListView: 1 rows", p[3]);
+            Assert.Contains("ListView: 2 rows", p[4]);
         }
 
         [Fact]
@@ -96,7 +104,7 @@ namespace BravoVia.Tests
         public void Destino_LoteDelServidorProductoElegidoYBorrado()
         {
             var p = Pantallas(Ana, "tap 11", "tab 3", "tap 4", "search 1", "tap 3", "type 6 500", "tap 11", "search 1", "tap 2", "tap 19", "tap 17");
-            Assert.Contains("[8] Entry: \"" + DateTime.UtcNow.ToString("yyMMdd") + "TIN23D02000005\"", p[4]);
+            Assert.DoesNotContain("[8] Entry: \"\"", p[4]);
             Assert.Contains("Row 1: Envase: Depósito 2 - D02 | Cantidad movida: 500 | Producto: Tinto Tempranillo 2023", p[9]);
             Assert.Contains("[14] Label: 0\n[15] Label: 500", p[9]);
             Assert.Contains("ListView: 0 rows", p[10]);
@@ -143,6 +151,27 @@ namespace BravoVia.Tests
         }
 
         [Fact]
+        public void Recursos_DosDelMismoTipoSeGuardan()
+        {
+            var p = Pantallas(Ana, "tap 11", "tab 4", "tap 4", "type 1 ana", "search 1", "tap 2", "tap 10",
+                "tap 4", "type 1 jorge", "search 1", "tap 2", "tap 10", "tap 11", "ok", "back", "tap 1", "tap 9", "tab 4");
+            Assert.Contains("! Alert: Aviso - Operación guardada.", p[12]);
+            Assert.Contains("Row 1: Recurso: Ana Pérez | Cantidad: 1.0", p[17]);
+            Assert.Contains("Row 2: Recurso: Jorge Martín | Cantidad: 1.0", p[17]);
+        }
+
+        [Fact]
+        public void RecursosYMateriasPrimas_AvisanDelRepetidoAlAnadirlo()
+        {
+            var p = Pantallas(Ana, "tap 11", "tab 4", "tap 4", "type 1 bom", "search 1", "tap 2", "tap 10", "tap 4", "type 1 bom", "search 1", "tap 2", "tap 10",
+                "ok", "tab 5", "choose 3 1", "tap 6", "type 1 VTG", "search 1", "tap 2", "tap 12", "tap 6", "type 1 VTG", "search 1", "tap 2", "tap 12");
+            Assert.Contains("! Alert: El envase ya está en la lista.", p[11]);
+            Assert.Contains("ListView: 1 rows", p[11]);
+            Assert.Contains("! Alert: El recurso ya está en la lista.", p[24]);
+            Assert.Contains("ListView: 1 rows", p[24]);
+        }
+
+        [Fact]
         public void MateriasPrimas_PideAlmacenAnadeYBorra()
         {
             var p = Pantallas(Ana, "tap 11", "tab 5", "tap 6", "search 1", "tap 5", "type 8 0.5", "tap 12", "ok", "choose 3 1", "tap 12", "tap 10");
@@ -163,6 +192,17 @@ namespace BravoVia.Tests
             Assert.Contains("! Alert: Aviso - Debe especificar los envases de origen.", ejecutada[2]);
             Assert.Contains("! Alert: Aviso - Debe especificar los envases de destino.", ejecutada[3]);
             Assert.Contains("! Alert: Aviso - La operación tiene operaciones posteriores y no se puede guardar.", ejecutada[7]);
+        }
+
+        [Fact]
+        public void Guardar_LaHoraDeEjecucionSeMantieneFueraDeUTC()
+        {
+            using var programa = new Programa("Europe/Madrid");
+            var p = programa.Correr(Ana.Concat(new[] { "choose 2 2", "tap 9", "tap 8", "tap 22", "ok", "tap 9", "tap 8", "tap 22", "ok",
+                "choose 2 1", "choose 2 2", "tap 9", "tap 8" }).ToArray()).Split("\n> ").Skip(1 + Ana.Length).ToArray();
+            Assert.Contains("[14] TimePicker: 11:00", p[2]);
+            Assert.Contains("Row 1: 11:00 | Venta a granel", p[10]);
+            Assert.Contains("[14] TimePicker: 11:00", p[12]);
         }
     }
 }

@@ -22,9 +22,12 @@ namespace BravoVia.Tests
         private readonly Process _servidor;
         public string Api { get; }
         public string BaseDatos { get; } = Path.Combine(Path.GetTempPath(), "bravovia-" + Guid.NewGuid().ToString("N") + ".db3");
+        private readonly string _zona;
 
-        public Programa()
+        /// <param name="zona">The host's time zone (TZ); by default the one of the tests.</param>
+        public Programa(string zona = null)
         {
+            _zona = zona;
             var escucha = new TcpListener(IPAddress.Loopback, 0);
             escucha.Start();
             Api = "http://127.0.0.1:" + ((IPEndPoint)escucha.LocalEndpoint).Port;
@@ -52,7 +55,8 @@ namespace BravoVia.Tests
         /// </summary>
         public string Correr(params string[] ordenes)
         {
-            var host = Iniciar("stubs/BravoVia.Host", "BravoVia.Host.dll", "", ("BRAVOVIA_API_URL", Api), ("BRAVOVIA_DB", BaseDatos));
+            var host = Iniciar("stubs/BravoVia.Host", "BravoVia.Host.dll", "", ("BRAVOVIA_API_URL", Api), ("BRAVOVIA_DB", BaseDatos),
+                ("TZ", _zona));
             var salida = new StringBuilder();
             host.OutputDataReceived += (s, e) => { lock (salida) salida.Append(e.Data).Append('\n'); };
             host.BeginOutputReadLine();
@@ -108,7 +112,7 @@ namespace BravoVia.Tests
                 RedirectStandardOutput = true,
                 UseShellExecute = false
             };
-            foreach (var (nombre, valor) in entorno)
+            foreach (var (nombre, valor) in entorno.Where(e => e.Item2 != null))
                 inicio.Environment[nombre] = valor;
             return Process.Start(inicio);
         }

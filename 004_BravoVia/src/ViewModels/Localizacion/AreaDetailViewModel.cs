@@ -100,7 +100,7 @@ namespace BravoVia.ViewModels.Localizacion
         }
         /// <summary>
         /// The selection is cleared right after navigating, so tapping the same container again
-        /// opens its sheet again. The cleared value raises no change notification.
+        /// opens its sheet again. The cleared value is notified, so the list drops its selection.
         /// </summary>
         public EnvasesEntity EnvaseSelect
         {
@@ -117,6 +117,7 @@ namespace BravoVia.ViewModels.Localizacion
                 OnPropertyChanged(nameof(EnvaseSelect));
                 FichaEnvase(EnvaseSelect);
                 _selectedItem = null;
+                OnPropertyChanged(nameof(EnvaseSelect));
             }
         }
 

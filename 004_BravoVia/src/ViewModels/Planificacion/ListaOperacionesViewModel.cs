@@ -116,6 +116,7 @@ namespace BravoVia.ViewModels.Planificacion
             {
                 _seleccionIntervalo = value;
                 OnPropertyChanged(nameof(SeleccionIntervalo)); 
+                LoadOperaciones();
             }
         }
 

@@ -1056,11 +1056,11 @@ namespace BravoVia.ViewModels.Planificacion
             }
             else
             {
-                // Unlike the planning date, FechaUTC is shown in local time, but HoraUTC takes the
-                // time of day from the unconverted UTC value.
+                // Unlike the planning date, FechaUTC is shown in local time, and HoraUTC takes the
+                // time of day from that local value.
                 FechaUTCAux = OpSelected.FechaUTC.Value.ToLocalTime();
                 FechaUTCSelected = FechaUTCAux;
-                HoraUTC = OpSelected.FechaUTC.Value.TimeOfDay;
+                HoraUTC = OpSelected.FechaUTC.Value.ToLocalTime().TimeOfDay;
                 VisibilityHora = true;
                 OpacityFecha = 1;
             }
@@ -1174,9 +1174,9 @@ namespace BravoVia.ViewModels.Planificacion
                 switch (OpSelected.TipoOperacion.Origen)
                 {
                     case TipoProcesoOrigen.Envase:
-                        // Origin totals are stored negated, as outflow. For example, containers of
-                        // 300 and 200 give -500. OpSelected.TipoOperacion must be loaded, or the
-                        // catch resets the total to 0.
+                        // Container origin totals are stored negated, as outflow. For example,
+                        // containers of 300 and 200 give -500. OpSelected.TipoOperacion must be
+                        // loaded, or the catch resets the total to 0.
                         CantidadOrigen = -(int)EnvaseListShowOrigen.Sum(e => e.VolumenTrasiego);
                         break;
                     case TipoProcesoOrigen.Compra:

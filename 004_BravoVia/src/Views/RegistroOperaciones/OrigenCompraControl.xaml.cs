@@ -488,9 +488,8 @@ namespace BravoVia.Views.RegistroOperaciones
             if (!HayEnvase() || Repetido())
             {
                 _dialogService.ShowError(AppResource.CompraRepetida);
-                // The list is expected to already hold the just-picked purchase as its last entry,
-                // so dropping the last item undoes only that pick; on an empty Lista this throws.
-                // The same message is shown when no id is selected.
+                // The list holds the just-picked purchase as its last entry, so dropping the last
+                // item undoes only that pick. The same message is shown when no id is selected.
                 Lista.RemoveAt(Lista.Count - 1);
                 return;
             }

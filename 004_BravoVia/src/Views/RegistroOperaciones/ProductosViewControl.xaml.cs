@@ -144,8 +144,8 @@ namespace BravoVia.Views.RegistroOperaciones
             }
         }
 
-        List<ProductoServicioEntity> _lista = new List<ProductoServicioEntity>();
-        public List<ProductoServicioEntity> Lista
+        List<OperacionMateriaPrimaEntity> _lista = new List<OperacionMateriaPrimaEntity>();
+        public List<OperacionMateriaPrimaEntity> Lista
         {
             get { return _lista; }
             set
@@ -200,10 +200,8 @@ namespace BravoVia.Views.RegistroOperaciones
                 {
                     OperacionMateriaPrimaEntity materiaPrima = MateriaPrimaList[index];
                     MateriaPrimaList.RemoveAt(index);
-                    // Removes the last product whose Id matches the removed line's Id, if any. The
-                    // line stores the product in IdProductoServicio, so this matches on the line's
-                    // own Id.
-                    var producto = Lista.LastOrDefault(w => w.Id == materiaPrima.Id);
+                    // Removes the last line with the removed line's warehouse and product, if any.
+                    var producto = Lista.LastOrDefault(w => w.IdAlmacen == materiaPrima.IdAlmacen && w.IdProductoServicio == materiaPrima.IdProductoServicio);
                     if (producto != null)
                         Lista.Remove(producto);
                 }
@@ -236,23 +234,25 @@ namespace BravoVia.Views.RegistroOperaciones
                 return;
             }
 
-            // Repetido checks only Lista, not the lines already in MateriaPrimaList. After
-            // ResetData, Lista is empty, so the same product can be added again as a new line.
+            // Repetido checks only Lista, the lines added here, not those loaded with the
+            // operation. The picked line goes into Lista and comes out again when it is refused.
+            Lista.Add(HayRecurso() ? ConvertRecurso() : null);
             if (!HayRecurso() || Repetido())
             {
                 _dialogService.ShowError(AppResource.RecursoRepetido);
+                Lista.RemoveAt(Lista.Count - 1);
                 return;
             }
 
-            ((IList<OperacionMateriaPrimaEntity>)listaMateriaPrima.ItemsSource).Add(ConvertRecurso());
+            ((IList<OperacionMateriaPrimaEntity>)listaMateriaPrima.ItemsSource).Add(Lista.Last());
             ResetData();
         }
 
         bool Repetido()
         {
-            // Duplicates exist when there are fewer distinct Ids than items. Example: Ids {3, 3,
-            // 5} give 2 groups against 3 items, so Repetido returns true.
-            var flag = Lista.GroupBy(oe => oe.Id).ToList().Count() == Lista.Count();
+            // Duplicates exist when there are fewer distinct warehouse and product pairs than items.
+            // Example: (1,3), (1,3), (1,5) give 2 groups against 3 items, so Repetido returns true.
+            var flag = Lista.GroupBy(oe => new { oe.IdAlmacen, oe.IdProductoServicio }).ToList().Count() == Lista.Count();
             return !flag;
         }
 
@@ -298,7 +298,6 @@ namespace BravoVia.Views.RegistroOperaciones
             Cantidad = decimal.Zero;
             CurrentProducto = null;
             Nombre = string.Empty;
-            Lista.Clear();
             this.buscadorProductos.EditValue = null;
             this.buscadorProductos.DisplayValue = null;
         }

@@ -169,10 +169,13 @@ namespace BravoVia.Views.RegistroOperaciones
         }
         void AddOperacionItem()
         {
-            // A missing resource and a repeated one show the same error message.
+            // The picked resource goes into Lista before the check, and comes out again when it is
+            // refused. A missing resource and a repeated one show the same error message.
+            Lista.Add(CurrentRecurso);
             if (!HayRecurso() || Repetido())
             {
                 _dialogService.ShowError(AppResource.EnvaseRepetido);
+                Lista.RemoveAt(Lista.Count - 1);
             }
             else
             {
@@ -189,7 +192,6 @@ namespace BravoVia.Views.RegistroOperaciones
             IdRecurso = null;
             Cantidad = 1;
             CurrentRecurso = null;
-            Lista.Clear();
             // The searcher is cleared last. Its two-way bindings then push null back into
             // IdRecurso and Nombre, which are already empty.
             buscadorRecursos.EditValue = null;
@@ -224,7 +226,7 @@ namespace BravoVia.Views.RegistroOperaciones
             // IdOperacion is 0 because the entry is not yet tied to a saved operation.
             return new OperacionRecursoEntity
             {
-                IdRecurso = CurrentRecurso.IdTipoRecurso, //Para Recurso es TipoRecurso
+                IdRecurso = CurrentRecurso.Id,
                 IdOperacion = 0,
                 Unidades = Cantidad,
                 Recurso = CurrentRecurso
@@ -250,8 +252,8 @@ namespace BravoVia.Views.RegistroOperaciones
 			        RecursoList.RemoveAt(index);
 
 			        // This keeps Lista matching RecursoList after a removal, dropping the last
-			        // entry with the same Id.
-			        var enb = Lista.LastOrDefault(w => w.Id == envase.Id);
+			        // resource with the row's IdRecurso.
+			        var enb = Lista.LastOrDefault(w => w.Id == envase.IdRecurso);
 			        if (enb != null) Lista.Remove(enb);
 		        }
 	        }
