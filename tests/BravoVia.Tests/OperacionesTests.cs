@@ -197,9 +197,8 @@ namespace BravoVia.Tests
         [Fact]
         public void Guardar_LaHoraDeEjecucionSeMantieneFueraDeUTC()
         {
-            using var programa = new Programa("Europe/Madrid");
-            var p = programa.Correr(Ana.Concat(new[] { "choose 2 2", "tap 9", "tap 8", "tap 22", "ok", "tap 9", "tap 8", "tap 22", "ok",
-                "choose 2 1", "choose 2 2", "tap 9", "tap 8" }).ToArray()).Split("\n> ").Skip(1 + Ana.Length).ToArray();
+            var p = Pantallas("Europe/Madrid", Ana, "choose 2 2", "tap 9", "tap 8", "tap 22", "ok", "tap 9", "tap 8", "tap 22", "ok",
+                "choose 2 1", "choose 2 2", "tap 9", "tap 8");
             Assert.Contains("[14] TimePicker: 11:00", p[2]);
             Assert.Contains("Row 1: 11:00 | Venta a granel", p[10]);
             Assert.Contains("[14] TimePicker: 11:00", p[12]);

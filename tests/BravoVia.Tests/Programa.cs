@@ -89,9 +89,14 @@ namespace BravoVia.Tests
         /// With a new server and database: runs the entry commands (a login, say), then the commands, and returns
         /// the screen printed after each of the latter.
         /// </summary>
-        public static string[] Pantallas(string[] entrada, params string[] ordenes)
+        public static string[] Pantallas(string[] entrada, params string[] ordenes) => Pantallas(null, entrada, ordenes);
+
+        /// <summary>
+        /// The same, with the host in the time zone given (TZ).
+        /// </summary>
+        public static string[] Pantallas(string zona, string[] entrada, params string[] ordenes)
         {
-            using var programa = new Programa();
+            using var programa = new Programa(zona);
             return programa.Correr(entrada.Concat(ordenes).ToArray()).Split("\n> ").Skip(1 + entrada.Length).ToArray();
         }
 
