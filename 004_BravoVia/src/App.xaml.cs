@@ -19,7 +19,7 @@ namespace BravoVia
             InitializeComponent();
         }
 
-        protected override void OnStart()
+        protected override async void OnStart()
         {
             // Order matters. The locator is filled first because every later step resolves
             // services from Locator.Instance. Navigation starts last, after dialogs and the
@@ -27,7 +27,7 @@ namespace BravoVia
             base.OnStart();
             ConfigLocator();
             InicializarLog();
-            CreateDataBase();
+            await CreateDataBase();
             ConfigDialogServie();
             ConfigNavigationServie();
             LoadInfoDevice();

@@ -4,11 +4,13 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using BravoVia.Model.EntidadesQuatera.Analiticas;
+using BravoVia.Model.EntidadesQuatera.ERP;
 using BravoVia.Model.EntidadesQuatera.Envases;
 using BravoVia.Model.EntidadesQuatera.Operaciones;
 using BravoVia.Model.EntidadesQuatera.TiposOperaciones;
 using BravoVia.Model.Operaciones.EntidadQuatera;
 using BravoVia.Model.Operaciones.EntidadQuatera.CalculosAnaliticas;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace BravoVia.Tests
@@ -184,7 +186,7 @@ namespace BravoVia.Tests
         }
 
         [Fact]
-        public void CalcularAnaliticas_CopiaLasDelOrigenYQuitaLasNoCalculadas()
+        public void CalcularAnaliticas_CopiaLasDelOrigenEnLugarDeLasNoCalculadas()
         {
             // Types: 1 only in origin, 2 in both (not calculated), 3 in both (calculated), 4 only in destination.
             var tipos = new[] { 1, 2, 3, 4 }.Select(t => new TipoOperacionTipoAnaliticaEntity { IdTipoAnalitica = t });
@@ -197,9 +199,11 @@ namespace BravoVia.Tests
             destino.AnaliticaValores = new ObservableCollection<AnaliticaValorEntity> { new AnaliticaValorEntity { IdTipoAnalitica = 2 }, calculada, soloDestino };
 
             destino.CalcularAnaliticas(tipos, origen);
+            destino.CalcularAnaliticas(tipos, origen);   // a second call leaves the same values
 
-            var copia = destino.AnaliticaValores.Last();
-            Assert.Equal(new[] { calculada, soloDestino, copia }, destino.AnaliticaValores);
+            var copia = destino.AnaliticaValores[2];
+            Assert.Equal(new[] { calculada, soloDestino }, destino.AnaliticaValores.Take(2));
+            Assert.Equal(new[] { 1, 2 }, destino.AnaliticaValores.Skip(2).Select(a => a.IdTipoAnalitica));
             Assert.NotSame(delOrigen, copia);
             Assert.Equal((1, 12.5m, "g", "%", false), (copia.IdTipoAnalitica, copia.ValorNumerico, copia.ValorGenerico, copia.NombreUnidad, copia.Calculado));
             Assert.Equal(R("Operaciones_ErrorNoDestinoCalculoAnalitica"), Assert.Throws<Exception>(() => origen.CalcularAnaliticas(tipos, destino)).Message);
@@ -257,6 +261,16 @@ namespace BravoVia.Tests
         }
 
         [Fact]
+        public void ProcesarGrupoOrigen_ConIdDeLoteSinSuEntidad_LeDaUnLoteConEseId()
+        {
+            var grupo = new OperacionGrupoEnvaseEntity { IdAGLote = 7 };
+
+            Completa(3).ProcesarGrupoEnvasesOrigenEntity(true, grupo, "nuevo");
+
+            Assert.Equal((7, "nuevo"), (grupo.LoteEntity.Id, grupo.LoteEntity.Lote));
+        }
+
+        [Fact]
         public void ProcesarGrupo_SinGrupo_LoQuita()
         {
             var op = Completa(3);
@@ -283,6 +297,15 @@ namespace BravoVia.Tests
             op.BorrarIdsAnaliticasHuerfanas();
 
             Assert.Equal(new int?[] { null, null, conGrupoDestino ? (int?)null : 3 }, valores.Select(v => v.IdAGAnaliticaHuerfana));
+        }
+
+        [Fact]
+        public void Persona_GuardaLaFirmaYLaFotoQueTraeElServidor()
+        {
+            const string json = "{\"Firma\":\"AQID\",\"Imagen\":\"BAUG\"}";
+            var persona = JsonConvert.DeserializeObject<PersonaEntity>(json);
+
+            Assert.Equal(json, JsonConvert.SerializeObject(new { persona.Firma, persona.Imagen }));
         }
     }
 }

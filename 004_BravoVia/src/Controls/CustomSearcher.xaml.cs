@@ -201,11 +201,11 @@ namespace BravoVia.Controls
 
         private void SelectedItem(IViewModelBase sender, ISearcherEntidad selectedItem)
         {
-            InternalDisplayValue = string.Empty;
             // Any list view-model can send SELECTED_ITEM, so only messages from the configured
             // list type are accepted.
             if (sender.GetType() != _viewModelListType)
                 return;
+            InternalDisplayValue = string.Empty;
 
             //Nos desubscribimos de los mensajes que ya hemos recibido
             MessagingCenter.Unsubscribe<IViewModelBase, ISearcherEntidad>(this, NavigatorCustomMessageBase.SELECTED_ITEM);

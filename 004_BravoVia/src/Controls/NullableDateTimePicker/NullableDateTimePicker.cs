@@ -12,16 +12,16 @@ namespace BravoVia.Controls.NullableDateTimePicker
         private string _format;
 
         /// <summary>
-        /// DateFormat reads and writes this same property, so setting a format changes the stored
-        /// date value.
+        /// A change that comes through a binding bypasses the setter, so the callback refreshes
+        /// the displayed date too.
         /// </summary>
         public static readonly BindableProperty NullableDataProperty =
-          BindableProperty.Create(nameof(NullableData), typeof(DateTime?), typeof(Views.RegistroOperaciones.OperacionViewControl), null, BindingMode.TwoWay);
+          BindableProperty.Create(nameof(NullableData), typeof(DateTime?), typeof(Views.RegistroOperaciones.OperacionViewControl), null, BindingMode.TwoWay, propertyChanged: (b, o, n) => ((NullableDateTimePicker)b).UpdateDate());
         
         public string DateFormat
         {
-            get { return (string)GetValue(NullableDataProperty); }
-            set { SetValue(NullableDataProperty, value); }
+            get { return Format; }
+            set { Format = value; }
         }
         public DateTime? NullableData
         {
@@ -35,7 +35,7 @@ namespace BravoVia.Controls.NullableDateTimePicker
 
         /// <summary>
         /// With a date the saved format is put back before the date is applied; without one the
-        /// current format is saved.
+        /// current format is saved and a blank one shows no date.
         /// </summary>
         void UpdateDate()
         {
@@ -46,7 +46,8 @@ namespace BravoVia.Controls.NullableDateTimePicker
             }
             else
             {
-                _format = Format;
+                if (Format != " ") _format = Format;
+                Format = " ";
             }
         }
 

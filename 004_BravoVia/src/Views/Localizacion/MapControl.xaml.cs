@@ -40,9 +40,10 @@ namespace BravoVia.Views.Localizacion
             if (control == null) return;
             var locations= (ObservableCollection<LocalizacionesEntity>)newValue;
             // Clearing first means each new collection replaces the zones rather than stacking on
-            // them. A null collection throws inside ContruirLocalizaciones, and items added to the
+            // them. A null collection only clears them, and items added to the
             // same collection later are not drawn, since only a change of the property is handled.
             control.locationsGrid.Children.Clear();
+            if (locations == null) return;
             control.ContruirLocalizaciones(locations);
         }
 

@@ -33,10 +33,10 @@ namespace BravoVia.Model.EntidadesQuatera.ERP
 		private bool? _tieneGeoLocalizacion;
 		private int? _idPresentacionEDIFACTModelo511;
 		/// <summary>
-		/// Firma and Imagen are stored as a single byte each.
+		/// Firma and Imagen hold the bytes of the signature and of the photo.
 		/// </summary>
-		private byte _firma;
-		private byte _imagen;
+		private byte[] _firma;
+		private byte[] _imagen;
 		#endregion
 
 		#region Constructor
@@ -355,7 +355,7 @@ namespace BravoVia.Model.EntidadesQuatera.ERP
 			}
 		}
 
-		public byte Firma
+		public byte[] Firma
 		{
 			get
 			{
@@ -369,7 +369,7 @@ namespace BravoVia.Model.EntidadesQuatera.ERP
 			}
 		}
 
-		public byte Imagen
+		public byte[] Imagen
 		{
 			get
 			{

@@ -188,7 +188,7 @@ namespace BravoVia.Model.EntidadesQuatera.Envases
         public decimal? LitrosCapacidad
         {
             get { return _litrosCapacidad; }
-            set { _litrosCapacidad = value; OnPropertyChanged(nameof(LitrosCapacidad)); }
+            set { _litrosCapacidad = value; OnPropertyChanged(nameof(LitrosCapacidad)); OnPropertyChanged(nameof(LitrosCapacidadString)); }
         }
 
         public decimal? LitrosMaximoLlenado
@@ -354,8 +354,7 @@ namespace BravoVia.Model.EntidadesQuatera.Envases
         }
 
         /// <summary>
-        /// No setter notifies this property, so a bound view updates only when it reads the value
-        /// again.
+        /// LitrosCapacidad's setter notifies this property too.
         /// </summary>
         public string LitrosCapacidadString
         {
@@ -391,7 +390,7 @@ namespace BravoVia.Model.EntidadesQuatera.Envases
                     var culture = CultureInfo.GetCultureInfo("es-ES");
                     var cantidadEntero = decimal.ToInt64(CantidadActual.Value);
                     // With 15250.7 litres: truncated to 15250, shown as "15.250".
-                    var cantidadFormateado = $"{cantidadEntero.ToString("##,#", culture)}";
+                    var cantidadFormateado = $"{cantidadEntero.ToString("#,0", culture)}";
 
                     return string.Format($"{AppResource.CantidadActual} {cantidadFormateado} {AppResource.Litro}");
                 }

@@ -40,6 +40,7 @@ namespace BravoVia.Model.EntidadesXamarin.Operaciones
             { 
                 _producto = value;
                 OnPropertyChanged(nameof(Producto));
+                OnPropertyChanged(nameof(ProductoString));
             } 
         }
         public float Unidades { get => _unidades;

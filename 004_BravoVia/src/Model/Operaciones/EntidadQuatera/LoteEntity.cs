@@ -62,7 +62,7 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera
         {
             int returnValue = 0;
             // Cogemos los últimos 6 dígitos de el lote apartir de la posición -6, pasamos a entero y si falla devolvemos 0.
-            if (lote.Length - 6 > 0)
+            if (lote.Length - 6 >= 0)
             {
                 int.TryParse(lote.Substring(lote.Length - 6), out returnValue);
             }

@@ -731,7 +731,8 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera
                 BorrarLoteEnvasesOrigen();
 
                 // A new batch is generated only when the group has no LoteEntity and its IdAGLote
-                // is 0. Otherwise the existing LoteEntity is kept, its Id is taken from IdAGLote
+                // is 0. Otherwise the existing LoteEntity is kept (a group stored with a batch but
+                // loaded without its entity gets a new one), its Id is taken from IdAGLote
                 // and its Lote text is overwritten. IdAGLote.Value throws
                 // InvalidOperationException when IdAGLote has no value.
                 if (OperacionGrupoEnvaseOrigenEntity.LoteEntity == null && OperacionGrupoEnvaseOrigenEntity.IdAGLote.Value == 0)
@@ -740,6 +741,7 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera
                 }
                 else
                 {
+                    if (OperacionGrupoEnvaseOrigenEntity.LoteEntity == null) OperacionGrupoEnvaseOrigenEntity.LoteEntity = new LoteEntity();
                     OperacionGrupoEnvaseOrigenEntity.LoteEntity.Id = operacionGrupoEnvaseEntity.IdAGLote.Value;
                     OperacionGrupoEnvaseOrigenEntity.LoteEntity.Lote = loteOrigen;
                 }

@@ -288,7 +288,8 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera
         var analiticaOrigen = origen.AnaliticaValores.FirstOrDefault(a => a.IdTipoAnalitica == tipo.IdTipoAnalitica);
 
         // When both sides hold the type, a destination value that was not calculated is dropped so
-        // it cannot pass as derived.
+        // it cannot pass as derived, and a fresh copy of the origin's takes its place below, so a
+        // second call leaves the same values.
         if (analiticaDestino != null && analiticaOrigen != null)
         {
           /*los valores se deberian haber calculado anteriormente esto aqui no deberia de ejecutarse
@@ -296,9 +297,10 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera
           if (!analiticaDestino.Calculado)
           {
             AnaliticaValores.Remove(analiticaDestino);
+            analiticaDestino = null;
           }
         }
-        else if (analiticaOrigen != null)
+        if (analiticaDestino == null && analiticaOrigen != null)
         {
           // A copy is added rather than the origin's own object, so later edits to the destination
           // never reach the origin; Calculado stays false to mark it as copied, not computed.
