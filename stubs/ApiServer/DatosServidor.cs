@@ -576,7 +576,7 @@ namespace BravoVia.ApiServer
 
         /// <summary>
         /// Guarda una operación (Id 0 = nueva). Numera la operación y sus líneas, corrige IdOperacion en todas (el cliente
-        /// pone el tipo en las materias primas), da de alta los lotes nuevos y rellena los nombres que muestra el cliente.
+        /// las deja a 0 en una operación nueva), da de alta los lotes nuevos y rellena los nombres que muestra el cliente.
         /// </summary>
         public JObject GuardarOperacion(JToken? cuerpo)
         {

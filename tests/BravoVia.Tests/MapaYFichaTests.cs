@@ -29,6 +29,15 @@ namespace BravoVia.Tests
         }
 
         [Fact]
+        public void J15_Mapa_SinServidorNoDejaLasLocalizacionesDelAreaAnterior()
+        {
+            var p = Pantallas("tap 3", "!detener", "tap 5");
+            Assert.Contains("ImageButton: prev.png", p[1]);
+            Assert.DoesNotContain("Fila A", p[1]);
+            Assert.DoesNotContain("! Error", p[1]);
+        }
+
+        [Fact]
         public void J16_Localizacion_EligeSeccionYFiltraEnvases()
         {
             var p = Pantallas("tap 3", "tap 4", "back", "tap 2", "choose 2 1", "type 3 d02");

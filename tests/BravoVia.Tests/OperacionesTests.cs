@@ -19,12 +19,6 @@ namespace BravoVia.Tests
         static readonly string[] Ana = SesionTests.Entrar.Append("tap 1").ToArray();
 
         /// <summary>
-        /// Logs in as luis, a user without a person (the login warns), and opens Registro de operaciones: no
-        /// responsible, no rows, the add button is element 9.
-        /// </summary>
-        static readonly string[] Luis = { "type 3 bodega", "type 5 luis", "type 7 abcd", "tap 10", "ok", "tap 1" };
-
-        /// <summary>
         /// A seed date (UTC) as the list row shows it, in local time.
         /// </summary>
         static string Fila(int mes, int dia, int hora) => new DateTime(2026, mes, dia, hora, 0, 0, DateTimeKind.Utc).ToLocalTime().ToString("dd/MM/yyyy | HH:mm");
@@ -85,6 +79,14 @@ namespace BravoVia.Tests
             Assert.Contains("Row 2: Metabisulfito potásico | Almacén:  | Cantidad: 0.1", p[4]);
             Assert.Contains("ListView: 0 rows", p[7]);
             Assert.Contains("ListView: 0 rows", p[8]);
+        }
+
+        [Fact]
+        public void Cabecera_ElEscandalloSinServidorNoRompeLaPagina()
+        {
+            var p = Pantallas(Ana, "tap 11", "tap 8", "!detener", "choose 19 1");
+            Assert.Contains("[19] Picker: Vinificación tinto", p[2]);
+            Assert.DoesNotContain("! Error", p[2]);
         }
 
         [Fact]
@@ -183,10 +185,11 @@ namespace BravoVia.Tests
         [Fact]
         public void Guardar_ValidaSegunElEstadoYMiraLasOperacionesPosteriores()
         {
-            var sinResponsable = Pantallas(Luis, "tap 9", "tab 2", "tap 4", "search 1", "tap 2", "type 6 100", "tap 16",
+            // A user without a person cannot log in, so the responsible picker is cleared (option 0).
+            var sinResponsable = Pantallas(Ana, "tap 11", "choose 3 0", "tab 2", "tap 4", "search 1", "tap 2", "type 6 100", "tap 16",
                 "tab 3", "tap 4", "search 1", "tap 2", "type 6 100", "tap 19", "tab 1", "tap 9", "ok");
-            Assert.Contains("! Alert: Aviso - Debe especificar el responsable.", sinResponsable[14]);
-            Assert.Contains("! Alert: Aviso - Hay envases repetidos.", sinResponsable[15]);
+            Assert.Contains("! Alert: Aviso - Debe especificar el responsable.", sinResponsable[15]);
+            Assert.Contains("! Alert: Aviso - Hay envases repetidos.", sinResponsable[16]);
 
             var ejecutada = Pantallas(Ana, "tap 11", "choose 7 5", "tap 9", "ok", "ok", "back", "tap 10", "tap 9");
             Assert.Contains("! Alert: Aviso - Debe especificar los envases de origen.", ejecutada[2]);
@@ -202,6 +205,14 @@ namespace BravoVia.Tests
             Assert.Contains("[14] TimePicker: 11:00", p[2]);
             Assert.Contains("Row 1: 11:00 | Venta a granel", p[10]);
             Assert.Contains("[14] TimePicker: 11:00", p[12]);
+        }
+
+        [Fact]
+        public void Guardar_LaFechaDePlanificacionSeMantieneFueraDeUTC()
+        {
+            var p = Pantallas("Europe/Madrid", Ana, "tap 9", "tap 8", "date 10 11/12/2026", "tap 22", "ok", "back", "tap 1");
+            Assert.Contains("[11] TimePicker: 08:00", p[1]);
+            Assert.Contains("Row 1: 11/12/2026 | 08:00 | Trasiego", p[6]);
         }
     }
 }

@@ -26,15 +26,17 @@ namespace BravoVia.Tests
         }
 
         [Fact]
-        public void Login_AvisaDeCadaCampoVacioYDeCredencialesIncorrectas()
+        public void Login_AvisaDeCadaCampoVacioDeCredencialesIncorrectasYDelUsuarioSinPersona()
         {
             using var programa = new Programa();
             var salida = programa.Correr("tap 10", "ok", "type 3 bodega", "tap 10", "ok", "type 5 ana", "tap 10", "ok",
-                "type 7 mala", "tap 10", "ok", "type 3 otra", "type 7 1234", "tap 10");
+                "type 7 mala", "tap 10", "ok", "type 3 otra", "type 7 1234", "tap 10", "ok", "type 3 bodega", "type 5 luis", "type 7 abcd", "tap 10");
             Assert.Contains("! Alert: Indique la suscripción.", salida);
             Assert.Contains("! Alert: Indique el usuario.", salida);
             Assert.Contains("! Alert: Indique la contraseña.", salida);
             Assert.Equal(2, salida.Split("! Alert: Usuario o contraseña incorrectos.").Length - 1);
+            // luis has no linked person: warned, and he stays on the login page.
+            Assert.Contains("! Alert: El usuario no tiene ninguna persona asociada.", salida);
             Assert.DoesNotContain("=== BravoVia ===", salida);
         }
 

@@ -178,7 +178,8 @@ namespace BravoVia.ViewModels
 
         /// <summary>
         /// Fills in the image and locations of CurrentArea on first view and caches them on the
-        /// entity, so revisiting an area makes no further service calls.
+        /// entity, so revisiting an area makes no further service calls. Only the call of the area
+        /// still current when it ends changes what is shown.
         /// </summary>
         private async Task LoadAreaInfo()
         {
@@ -187,24 +188,32 @@ namespace BravoVia.ViewModels
                 CurrentImageArea = null;
                 return;
             }
+            // The area is kept here, since CurrentArea may change while the service is awaited.
+            var area = CurrentArea;
             try
             {
                 InitOcupado(AppResource.Cargando);
 
                 AreasEntity localizacion = null;
 
-                if (CurrentArea.Imagen == null)
+                if (area.Imagen == null)
                 {
                     // The ?? keeps a single service call when both the image and the locations are
                     // missing.
-                    localizacion = localizacion ?? await WebService.GetLocalizacionesById(CurrentArea.Id);
-                    CurrentArea.Imagen = localizacion.Imagen;
+                    localizacion = localizacion ?? await WebService.GetLocalizacionesById(area.Id);
+                    area.Imagen = localizacion.Imagen;
 
                 }
-                if (CurrentArea.Localizaciones == null)
+                if (area.Localizaciones == null)
                 {
-                    localizacion = localizacion ?? await WebService.GetLocalizacionesById(CurrentArea.Id);
-                    CurrentArea.Localizaciones = localizacion.Localizaciones;
+                    localizacion = localizacion ?? await WebService.GetLocalizacionesById(area.Id);
+                    area.Localizaciones = localizacion.Localizaciones;
+                }
+
+                // A newer area was chosen meanwhile; its own call shows it.
+                if (area != CurrentArea)
+                {
+                    return;
                 }
 
                 SetImageArea();
@@ -214,6 +223,12 @@ namespace BravoVia.ViewModels
             catch (Exception ex)
             {
                 GlobalValues.LOG.WriteLogErr(typeof(AreasViewModel).ToString(), "LoadAreaInfo", ex);
+                // A failed call leaves nothing of the previous area on screen.
+                if (area == CurrentArea)
+                {
+                    SetImageArea();
+                    LocalizacionesList = new ObservableCollection<LocalizacionesEntity>();
+                }
             }
             finally
             {

@@ -90,12 +90,15 @@ namespace BravoVia.ViewModels
                     return;
                 }
 
-                await SaveCredencialesAsync();
+                if (!await SaveCredencialesAsync())
+                {
+                    return;
+                }
 
                 SaveGlobalValues();
 
-                // Runs even when SaveCredencialesAsync fails, since that method swallows its own
-                // errors.
+                // Runs only when the device and the linked person were checked and the credentials
+                // saved.
                 await _navigationService.NavigateToAsync<MainViewModel>(true);
             }
             catch (Exception ex)
@@ -159,9 +162,10 @@ namespace BravoVia.ViewModels
         }
 
         /// <summary>
-        /// Saves credentials only after the device is registered and the user has a linked person.
+        /// Saves credentials only after the device is registered and the user has a linked person;
+        /// returns false when either check or the save fails.
         /// </summary>
-        private async Task SaveCredencialesAsync()
+        private async Task<bool> SaveCredencialesAsync()
         {
            
             try
@@ -180,7 +184,10 @@ namespace BravoVia.ViewModels
                 // The && short-circuits, so CheckPersona runs only after a successful device
                 // lookup.
                 if( await GetNumeroDispositivo() && CheckPersona())
+                {
                     await _sqliteService.SaveItemAsync(Credenciales);
+                    return true;
+                }
             }
             catch (Exception ex)
             {
@@ -192,6 +199,7 @@ namespace BravoVia.ViewModels
             {
                 FinishOcupado();
             }
+            return false;
         }
 
         private bool ShowErroresLocales()

@@ -272,7 +272,7 @@ namespace BravoVia.Services.WebService
                 {
                     GlobalValues.Token = Iresponse.response;
                     GlobalValues.TokenUsuario = await GetTokenUsuario(GlobalValues.Token);
-                    if (GlobalValues.Token == null) return false;
+                    if (GlobalValues.TokenUsuario == null) return false;
                 }
             }
             catch (Exception)

@@ -68,9 +68,9 @@ namespace BravoVia.ViewModels.Opciones
             }
             catch (Exception e)
             {
-                // Failures are only logged, so the user sees no error dialog when an exception is
-                // thrown.
+                // Failures are logged, and the user is told the diagnosis was not sent.
                 GlobalValues.LOG.WriteLogErr(typeof(OpcionesViewModel).ToString(), nameof(SendDiagnostico), e);
+                _dialogService.ShowError(AppResource.DiagnosticoNoOk);
             }
             finally
             {

@@ -150,7 +150,7 @@ namespace BravoVia.ViewModels.Planificacion
             FechaHastaSelected = DateTime.Today;
             // Status Id 0 is the default filter selection.
             EstadoSelected = GlobalValues.EstadoOperacionesList.Where(e => e.Id == 0).FirstOrDefault();
-            Persona = PersonasEnumerable.FirstOrDefault(p => p.Nombre.Equals(GlobalValues.TokenUsuario.FullName));           
+            Persona = PersonasEnumerable?.FirstOrDefault(p => p.Nombre.Equals(GlobalValues.TokenUsuario.FullName));           
 
         }
         public ICommand AddItemCommand { get; set; }
@@ -376,13 +376,12 @@ namespace BravoVia.ViewModels.Planificacion
         }
 
         /// <summary>
-        /// This assumes the responsible person is in PersonasEnumerable. If not, FirstOrDefault
-        /// returns null and the exception is caught and logged by EstadoOperacion, so the remaining
-        /// items are left without a status name or responsible person.
+        /// An operation with no responsible person, or one missing from PersonasEnumerable, gets
+        /// none, and the remaining items are still filled.
         /// </summary>
         private string LoadPersonaOperacion(OperacionEntity item)
         {
-            return PersonasEnumerable.Where(p => p.Id == item.IdResponsable).FirstOrDefault().Nombre;
+            return PersonasEnumerable.Where(p => p.Id == item.IdResponsable).FirstOrDefault()?.Nombre;
         }
     }
 

@@ -649,9 +649,8 @@ namespace BravoVia.ViewModels.Planificacion
                     Entity.Observaciones = Observaciones;
                     Entity.OperacionesEnvases = GetOperacionesEnvases();
                     Entity.OperacionesRecursos = OpRecursoList;
-                    // Every raw-material row gets its IdOperacion set to the operation type Id,
-                    // not the operation Id.
-                    OpMateriaPrimaList.ToList().ForEach(c => c.IdOperacion = TipoOperacionSelected.Id);
+                    // Every raw-material row gets its IdOperacion set to the operation Id.
+                    OpMateriaPrimaList.ToList().ForEach(c => c.IdOperacion = Entity.Id);
                     Entity.OperacionesMateriasPrimas = OpMateriaPrimaList;
                     Entity.OperacionesProductosTerminados= OpProductoTerminadoList;
                     Entity.OperacionesCompras = OpCompraList;
@@ -1030,7 +1029,7 @@ namespace BravoVia.ViewModels.Planificacion
         private void CheckNull()
         {
             // A missing planning date hides its hour picker and sets its opacity to 0. A present
-            // one shows the hour and keeps the stored value as it is.
+            // one shows the hour, in local time as the operation date below.
             if (OpSelected.FechaPlanificacionUTC == null)
             {
                 FechaPlanificacionAux = OpSelected.FechaPlanificacionUTC;
@@ -1040,9 +1039,9 @@ namespace BravoVia.ViewModels.Planificacion
             }
             else
             {
-                FechaPlanificacionAux = OpSelected.FechaPlanificacionUTC;
+                FechaPlanificacionAux = OpSelected.FechaPlanificacionUTC.Value.ToLocalTime();
                 FechaPlanificacionSelected = FechaPlanificacionAux;
-                HoraPlanificacion = OpSelected.FechaPlanificacionUTC.Value.TimeOfDay;
+                HoraPlanificacion = OpSelected.FechaPlanificacionUTC.Value.ToLocalTime().TimeOfDay;
                 VisibilityHoraPlanificacion = true;
                 OpacityFechaPlanificacion = 1;
             }
@@ -1056,7 +1055,7 @@ namespace BravoVia.ViewModels.Planificacion
             }
             else
             {
-                // Unlike the planning date, FechaUTC is shown in local time, and HoraUTC takes the
+                // As the planning date, FechaUTC is shown in local time, and HoraUTC takes the
                 // time of day from that local value.
                 FechaUTCAux = OpSelected.FechaUTC.Value.ToLocalTime();
                 FechaUTCSelected = FechaUTCAux;
@@ -1241,9 +1240,7 @@ namespace BravoVia.ViewModels.Planificacion
 
         /// <summary>
         /// This runs fire-and-forget from the EscandalloSelected setter. The detail lists are
-        /// rebuilt only after the fetch succeeds, because the conversion call sits outside the
-        /// try/finally. An exception escapes to the synchronization context instead of being
-        /// logged.
+        /// rebuilt once the fetch ends; a failure is logged here, as nothing awaits this method.
         /// </summary>
         async void LoadDetalleEscandallo(int id)
         {
@@ -1253,15 +1250,18 @@ namespace BravoVia.ViewModels.Planificacion
 
                 EscandalloEntityDetailSelected = await WebService.GetEscandallo(id);
 
+                // If GetEscandallo returns null, the conversion throws on MateriasPrimas, and the
+                // catch below logs it.
+                UpdateDetailEscandallos(EscandalloEntityDetailSelected);
+            }
+            catch (Exception e)
+            {
+                GlobalValues.LOG.WriteLogErr(typeof(RegistroOperacionesViewModel).ToString(), "LoadDetalleEscandallo", e);
             }
             finally
             {
                 FinishOcupado();
             }
-
-            // If GetEscandallo returns null, the conversion throws on MateriasPrimas, and no catch
-            // surrounds this call.
-            UpdateDetailEscandallos(EscandalloEntityDetailSelected);
         }
 
         async Task LoadAlmacen()
