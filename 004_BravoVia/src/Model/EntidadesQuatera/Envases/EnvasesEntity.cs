@@ -444,12 +444,12 @@ namespace BravoVia.Model.EntidadesQuatera.Envases
         {
             if (string.IsNullOrEmpty(this.Codigo))
             {
-                yield return string.Format($"{AppResource.ErrorCampoObligatorio} {this.Codigo} {AppResource.EsObligatorio}");
+                yield return string.Format($"{AppResource.ErrorCampoObligatorio} {nameof(this.Codigo)} {AppResource.EsObligatorio}");
             }
 
             if (string.IsNullOrEmpty(this.Nombre))
             {
-                yield return string.Format($"{AppResource.ErrorCampoObligatorio} {this.Nombre} {AppResource.EsObligatorio}");
+                yield return string.Format($"{AppResource.ErrorCampoObligatorio} {nameof(this.Nombre)} {AppResource.EsObligatorio}");
             }
 
             // A capacity of 0 is rejected the same as a missing one.
