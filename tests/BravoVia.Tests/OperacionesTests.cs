@@ -83,6 +83,7 @@ namespace BravoVia.Tests
             Assert.Contains("Row 2: Recurso: Jorge Martín | Cantidad: 4", p[3]);
             Assert.Contains("Row 1: Uva tempranillo | Almacén:  | Cantidad: 1300", p[4]);
             Assert.Contains("Row 2: Metabisulfito potásico | Almacén:  | Cantidad: 0.1", p[4]);
+            Assert.Contains("[19] Picker: -\n      1. Vinificación tinto", p[6]);
             Assert.Contains("ListView: 0 rows", p[7]);
             Assert.Contains("ListView: 0 rows", p[8]);
         }
@@ -103,12 +104,14 @@ namespace BravoVia.Tests
         [Fact]
         public void Destino_LoteDelServidorProductoElegidoYBorrado()
         {
-            var p = Pantallas(Ana, "tap 11", "tab 3", "tap 4", "search 1", "tap 3", "type 6 500", "tap 11", "search 1", "tap 2", "tap 19", "tap 17");
+            var p = Pantallas(Ana, "tap 11", "tab 3", "tap 4", "search 1", "tap 3", "type 6 500", "tap 11", "search 1", "tap 2", "tap 19", "tap 17",
+                "type 8 L1", "tap 15");
             Assert.DoesNotContain("[8] Entry: \"\"", p[4]);
             Assert.Contains("Row 1: Envase: Depósito 2 - D02 | Cantidad movida: 500 | Producto: Tinto Tempranillo 2023", p[9]);
             Assert.Contains("[14] Label: 0\n[15] Label: 500", p[9]);
             Assert.Contains("ListView: 0 rows", p[10]);
             Assert.Contains("[15] Label: 0", p[10]);
+            Assert.Contains("! Alert: El envase ya está en la lista.", p[12]);
         }
 
         [Fact]
@@ -136,6 +139,18 @@ namespace BravoVia.Tests
             Assert.Contains("Row 1: Producto: Blanco Verdejo 2024 | Cuenta: Hostelería Sur S.A.", p[7]);
             Assert.Contains("[8] Label: 600", p[7]);
             Assert.Contains("! Alert: La venta ya está en la lista.", p[11]);
+        }
+
+        [Fact]
+        public void ComprasYVentas_SinRespuestaDelServidorNoSeAnaden()
+        {
+            var compras = Pantallas(Ana, "tap 11", "choose 5 1", "tab 2", "tap 4", "type 1 TIN", "search 1", "!detener", "tap 2", "tap 8");
+            Assert.DoesNotContain("! Error", compras[6]);
+            Assert.Contains("! Alert: La compra ya está en la lista.", compras[7]);
+
+            var ventas = Pantallas(Ana, "choose 2 2", "tap 9", "tab 3", "tap 4", "search 1", "!detener", "tap 3", "tap 8");
+            Assert.DoesNotContain("! Error", ventas[5]);
+            Assert.Contains("! Alert: La venta ya está en la lista.", ventas[6]);
         }
 
         [Fact]
@@ -169,6 +184,19 @@ namespace BravoVia.Tests
             Assert.Contains("ListView: 1 rows", p[11]);
             Assert.Contains("! Alert: El recurso ya está en la lista.", p[24]);
             Assert.Contains("ListView: 1 rows", p[24]);
+        }
+
+        [Fact]
+        public void RecursosYMateriasPrimas_SinRespuestaDelServidorNoSeAnaden()
+        {
+            var recursos = Pantallas(Ana, "tap 11", "tab 4", "tap 4", "type 1 bom", "search 1", "!detener", "tap 2", "tap 7");
+            Assert.Contains("! Alert: El envase ya está en la lista.", recursos[6]);
+
+            var materiasPrimas = Pantallas(Ana, "tap 11", "tab 5", "choose 3 1", "tap 6", "search 1", "!detener", "tap 5", "tap 9");
+            Assert.Contains("! Alert: El recurso ya está en la lista.", materiasPrimas[6]);
+
+            var almacenes = Pantallas(Ana, "!detener", "tap 11");
+            Assert.DoesNotContain("! Error", almacenes[0]);
         }
 
         [Fact]

@@ -338,6 +338,7 @@ namespace BravoVia.Views.RegistroOperaciones
                 grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
                 grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
                 grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
                 grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
                 // The star column takes whatever width is left after the fixed 40-unit column that
                 // holds the delete button.
@@ -354,9 +355,9 @@ namespace BravoVia.Views.RegistroOperaciones
                     Style = BuscarRecurso("DeleteItem") as Style
                 };
                 Grid.SetColumn(btnBorrar, 1);
-                // Spanning all three rows keeps the button beside the whole entry rather than one
+                // Spanning all four rows keeps the button beside the whole entry rather than one
                 // line of it.
-                Grid.SetRowSpan(btnBorrar, 3);
+                Grid.SetRowSpan(btnBorrar, 4);
                 btnBorrar.Clicked += BtnBorrar_Clicked;
                 grid.Children.Add(btnBorrar);
 
@@ -444,9 +445,9 @@ namespace BravoVia.Views.RegistroOperaciones
             // with the visible list.
             Lista.Add(CurrentVentaX);
 
-            // HayEnvase only checks IdVenta, so a null CurrentVentaX with a set IdVenta still
-            // passes and fails later in ConvertOpVenta.
-            if (!HayEnvase() || Repetido())
+            // HayEnvase only checks IdVenta, so a sale not loaded (yet) is refused by its null
+            // CurrentVentaX before Repetido and ConvertOpVenta read it.
+            if (!HayEnvase() || CurrentVentaX == null || Repetido())
             {
                 _dialogService.ShowError(BravoVia.Resources.AppResource.VentaRepetida);
                 Lista.RemoveAt(Lista.Count - 1);
@@ -518,8 +519,7 @@ namespace BravoVia.Views.RegistroOperaciones
 
         /// <summary>
         /// Async void: the setter that calls this does not wait, so CurrentVentaX arrives later
-        /// than IdVenta changes, and a fast second change can be overwritten by an earlier
-        /// response.
+        /// than IdVenta changes; a response that arrives after a second change is dropped.
         /// </summary>
         private async void LoadVenta()
         {
@@ -528,9 +528,10 @@ namespace BravoVia.Views.RegistroOperaciones
                 InitOcupado(BravoVia.Resources.AppResource.Cargando);
                 if (IdVenta != null)
                 {
+                    var idVenta = IdVenta;
                     var data = await _webservice.GetEnvaseVentaById((int)IdVenta, string.Empty, string.Empty);
-                    // An empty result sets CurrentVentaX to null.
-                    CurrentVentaX = data.FirstOrDefault();
+                    // An empty result, or the null a failed call answers, sets CurrentVentaX to null.
+                    if (idVenta == IdVenta) CurrentVentaX = data?.FirstOrDefault();
                 }
             }
             finally

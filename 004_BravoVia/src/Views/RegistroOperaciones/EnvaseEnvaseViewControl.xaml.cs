@@ -645,9 +645,9 @@ namespace BravoVia.Views.RegistroOperaciones
             // comparing group count with list count; on failure the tentative entry is dropped
             // again by index.
             Lista.Add(CurrentEnvase);
-            // The same error message is shown whether no container is selected or the container is
-            // already in the list.
-            if (!HayEnvase() || Repetido())
+            // The same error message is shown whether no container is selected or loaded, or the
+            // container is already in the list.
+            if (!HayEnvase() || CurrentEnvase == null || Repetido())
             {
                 _dialogService.ShowError(BravoVia.Resources.AppResource.EnvaseRepetido);
                 Lista.RemoveAt(Lista.Count - 1);
@@ -730,6 +730,11 @@ namespace BravoVia.Views.RegistroOperaciones
                 opEnvaseEntity.IdProductoAgricola = CurrentEnvase.IdProductoAgricola;
 
                 opEnvaseEntity.IdProductoServicio = CurrentEnvase.IdProducto ?? 0; //Por algún motivo el productoservicio es ProductoEntity y no servicioentity.
+
+                // CantidadActual must have a value here, otherwise the exception goes to the catch
+                // and the line is dropped before the totals are raised.
+                opEnvaseEntity.VolumenEnvase = CurrentEnvase.CantidadActual.Value;
+
                 if (EsDestino)
                 {
                     // Destination volume is stored as positive and origin volume as negative,
@@ -759,10 +764,6 @@ namespace BravoVia.Views.RegistroOperaciones
                 opEnvaseEntity.IdLote = opEnvaseEntity.LoteEntity.Id;
 
                 opEnvaseEntity.EnvaseEntity = CurrentEnvase;
-
-                // CantidadActual must have a value here, otherwise the exception goes to the catch
-                // and the line is dropped.
-                opEnvaseEntity.VolumenEnvase = CurrentEnvase.CantidadActual.Value;
 
                 opEnvaseEntity.EsDestino = EsDestino;
             }

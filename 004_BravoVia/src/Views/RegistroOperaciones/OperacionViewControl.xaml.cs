@@ -302,10 +302,12 @@ namespace BravoVia.Views.RegistroOperaciones
         /// </summary>
         private void DeleteButton_Clicked(object sender, EventArgs e)
         {
-            // The display binding is dropped before the selection is cleared.
+            // The display binding is dropped while the selection is cleared, and put back so the
+            // recipes keep showing their names.
             escandalloPicker.ItemDisplayBinding = null;
 
             (this.BindingContext as ViewModels.Planificacion.RegistroOperacionesViewModel).EscandalloSelected = null;
+            escandalloPicker.ItemDisplayBinding = new Binding("Nombre");
 
             (this.BindingContext as ViewModels.Planificacion.RegistroOperacionesViewModel).OpMateriaPrimaList.Clear();
             (this.BindingContext as ViewModels.Planificacion.RegistroOperacionesViewModel).OpRecursoList.Clear();

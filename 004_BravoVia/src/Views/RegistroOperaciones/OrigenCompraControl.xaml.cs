@@ -396,6 +396,7 @@ namespace BravoVia.Views.RegistroOperaciones
             grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
             grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
             grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+            grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
 
@@ -410,9 +411,9 @@ namespace BravoVia.Views.RegistroOperaciones
                 Style = ObtenerEstilo("DeleteItem")
             };
             Grid.SetColumn(btnBorrar, 1);
-            // Spanning all three rows keeps the delete button vertically alongside the whole entry
+            // Spanning all four rows keeps the delete button vertically alongside the whole entry
             // rather than one line.
-            Grid.SetRowSpan(btnBorrar, 3);
+            Grid.SetRowSpan(btnBorrar, 4);
             btnBorrar.Clicked += BtnBorrar_Clicked;
             grid.Children.Add(btnBorrar);
 
@@ -465,10 +466,12 @@ namespace BravoVia.Views.RegistroOperaciones
 
                 if (HayEnvase())
                 {
-                    // Only the first returned purchase is kept; an empty result sets
-                    // CurrentCompraX to null, which leaves the detail labels as they were.
+                    // Only the first returned purchase is kept; an empty result, or the null a
+                    // failed call answers, sets CurrentCompraX to null, which leaves the detail
+                    // labels as they were. A reply for an IdCompra changed meanwhile is dropped.
+                    var idCompra = IdCompra;
                     IEnumerable<OperacionesCompraXEntity> compras = await _webservice.GetCompraEnvaseById(IdCompra.Value, string.Empty, string.Empty); 
-                    CurrentCompraX = compras.FirstOrDefault();
+                    if (idCompra == IdCompra) CurrentCompraX = compras?.FirstOrDefault();
                 }
             }
             finally
@@ -485,11 +488,12 @@ namespace BravoVia.Views.RegistroOperaciones
         private void AddOperacionItem(object obj)
         {
             Lista.Add(CurrentCompraX);
-            if (!HayEnvase() || Repetido())
+            if (!HayEnvase() || CurrentCompraX == null || Repetido())
             {
                 _dialogService.ShowError(AppResource.CompraRepetida);
                 // The list holds the just-picked purchase as its last entry, so dropping the last
-                // item undoes only that pick. The same message is shown when no id is selected.
+                // item undoes only that pick. The same message is shown when no id is selected or
+                // its purchase is not loaded.
                 Lista.RemoveAt(Lista.Count - 1);
                 return;
             }

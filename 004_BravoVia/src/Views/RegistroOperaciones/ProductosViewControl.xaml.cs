@@ -138,8 +138,8 @@ namespace BravoVia.Views.RegistroOperaciones
                 _idProducto = value;
                 OnPropertyChanged(nameof(IdProducto));
                 // LoadProducto is async void and starts on every set, including the null set made
-                // by ResetData. A slow earlier request can finish last and overwrite
-                // CurrentProducto.
+                // by ResetData. A slow earlier request can finish last; LoadProducto then drops its
+                // reply.
                 LoadProducto();
             }
         }
@@ -226,8 +226,8 @@ namespace BravoVia.Views.RegistroOperaciones
 
         void AddOperacionItemAsync()
         {
-            // Checks run in this order: a missing warehouse reports ValidacionAlmacen; a missing
-            // product or a duplicate reports RecursoRepetido.
+            // Checks run in this order: a missing warehouse reports ValidacionAlmacen; a missing or
+            // not yet loaded product or a duplicate reports RecursoRepetido.
             if (AlmacenSelected == null)
             {
                 _dialogService.ShowError(AppResource.ValidacionAlmacen);
@@ -236,8 +236,8 @@ namespace BravoVia.Views.RegistroOperaciones
 
             // Repetido checks only Lista, the lines added here, not those loaded with the
             // operation. The picked line goes into Lista and comes out again when it is refused.
-            Lista.Add(HayRecurso() ? ConvertRecurso() : null);
-            if (!HayRecurso() || Repetido())
+            Lista.Add(HayRecurso() && CurrentProducto != null ? ConvertRecurso() : null);
+            if (!HayRecurso() || CurrentProducto == null || Repetido())
             {
                 _dialogService.ShowError(AppResource.RecursoRepetido);
                 Lista.RemoveAt(Lista.Count - 1);
@@ -307,9 +307,9 @@ namespace BravoVia.Views.RegistroOperaciones
             try
             {
                 InitOcupado(AppResource.Cargando);
-                // Any failure propagates to SetDefaultValues; the finally block still hides the
-                // busy overlay.
-                AlmacenEntityList = (await _webService.GetAllAlmacenes()).ToList();
+                // A failed call answers null and leaves no warehouse to pick; the finally block
+                // hides the busy overlay.
+                AlmacenEntityList = (await _webService.GetAllAlmacenes())?.ToList();
             }
             finally
             {
@@ -324,8 +324,10 @@ namespace BravoVia.Views.RegistroOperaciones
                 InitOcupado(AppResource.Cargando);
                 if (HayRecurso())
                 {
+                    var idProducto = IdProducto;
                     var producto = await _webService.GetProducto(IdProducto.Value);
-                    CurrentProducto = producto;
+                    // A reply for a product that is no longer the picked one is dropped.
+                    if (idProducto == IdProducto) CurrentProducto = producto;
                     return;
                 }
 

@@ -57,8 +57,8 @@ namespace BravoVia.Views.RegistroOperaciones
                 OnPropertyChanged(nameof(IdRecurso));
 
                 // Every set starts an asynchronous load, even when the value is unchanged. Two
-                // quick changes can finish out of order, and the later reply decides
-                // CurrentRecurso.
+                // quick changes can finish out of order; LoadRecurso keeps only the reply for the
+                // current IdRecurso.
                 LoadRecurso();
             }
         }
@@ -170,9 +170,10 @@ namespace BravoVia.Views.RegistroOperaciones
         void AddOperacionItem()
         {
             // The picked resource goes into Lista before the check, and comes out again when it is
-            // refused. A missing resource and a repeated one show the same error message.
+            // refused. A missing or not yet loaded resource and a repeated one show the same error
+            // message.
             Lista.Add(CurrentRecurso);
-            if (!HayRecurso() || Repetido())
+            if (!HayRecurso() || CurrentRecurso == null || Repetido())
             {
                 _dialogService.ShowError(AppResource.EnvaseRepetido);
                 Lista.RemoveAt(Lista.Count - 1);
@@ -209,8 +210,10 @@ namespace BravoVia.Views.RegistroOperaciones
                 // it, including when the request throws.
                 if (HayRecurso())
                 {
+                    var idRecurso = IdRecurso;
                     var recurso = await _webService.GetRecurso((int)IdRecurso);
-                    CurrentRecurso = recurso;
+                    // A reply for a resource that is no longer the picked one is dropped.
+                    if (idRecurso == IdRecurso) CurrentRecurso = recurso;
                 }
             }
             finally
