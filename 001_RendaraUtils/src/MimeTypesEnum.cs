@@ -22,7 +22,7 @@ namespace Rendara.Utils
         [Description("application/pdf")] pdf = 7,
         [Description("image/png")] png = 8,
         [Description("application/vnd.ms-powerpoint")] ppt = 9,
-        [Description("image/tif")] tif = 10,
+        [Description("image/tiff")] tif = 10,
         [Description("image/tiff")] tiff = 11,
         [Description("text/plain")] txt = 12,
         [Description("application/vnd.ms-excel")] xls = 13,

@@ -512,7 +512,7 @@ namespace Rendara.Utils
                     }
                 }
             }
-            return e.ToString();
+            return e?.ToString();
         }
 
         /// <summary>
@@ -617,8 +617,11 @@ namespace Rendara.Utils
             ImageSource imgAux = null;
             try
             {
-                // The factory returns this same stream instance each time it is called.
-                imgAux = ImageSource.FromStream(() => stream);
+                // The stream is read once, and the factory returns a new stream over its bytes each
+                // time the image is loaded.
+                var memoria = new MemoryStream();
+                stream.CopyTo(memoria);
+                imgAux = ImageSource.FromStream(() => new MemoryStream(memoria.ToArray()));
             }
             catch (Exception)
             {

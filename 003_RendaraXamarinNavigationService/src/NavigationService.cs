@@ -34,7 +34,7 @@ namespace Rendara.XamarinNavigationService
 		/// Opens the configured start view model with no back button.
 		/// </summary>
 		public async Task NavigateToStart() {
-			await NavigateToAsync(ConfigValues.StartPageViewModelType, true, false);
+			await NavigateToAsync(ConfigValues.StartPageViewModelType, false, false);
 		}
 
 		public async Task NavigateToAsync(IViewModelBase viewModel,  bool backNavigation = true, bool pushPage = false)
@@ -83,12 +83,13 @@ namespace Rendara.XamarinNavigationService
 		}
 
 		/// <summary>
-		/// Disposes the view model bound to the main page itself, which for a navigation or
-		/// menu-and-detail root is not the page being popped.
+		/// Disposes the view model of the page being popped: the top of the detail stack in a
+		/// menu-and-detail layout, else the top of the main page's stack.
 		/// </summary>
 		public async Task NavigateBackAsync()
 		{
-			if (CurrentApplication.MainPage?.BindingContext is IViewModelBase currentPageContext)
+			var pila = ((CurrentApplication.MainPage as MasterDetailViewBase)?.Detail ?? CurrentApplication.MainPage)?.Navigation.NavigationStack;
+			if (pila?.Count > 1 && pila[pila.Count - 1].BindingContext is IViewModelBase currentPageContext)
 			{
 				currentPageContext.Dispose();
 			}
@@ -127,12 +128,12 @@ namespace Rendara.XamarinNavigationService
 			await this.InternalNavigateToPopupAsync<TViewModel>(null, parameter, animate, parameter2, mensaje);
 		}
 
-		public async Task NavigateToItemPopupAsync<TViewModel>(int id, bool animate, object parameter2, object mensaje = null) where TViewModel : IViewModelBase
+		public async Task NavigateToItemPopupAsync<TViewModel>(int id, bool animate, object parameter2, object mensaje = null) where TViewModel : IViewModelCrud
 		{
 			await this.InternalNavigateToPopupAsync<TViewModel>(id, null, animate, parameter2, mensaje);
 		}
 
-		public async Task NavigateToItemPopupAsync<TViewModel>(int id, object parameter, bool animate, object parameter2, object mensaje = null) where TViewModel : IViewModelBase
+		public async Task NavigateToItemPopupAsync<TViewModel>(int id, object parameter, bool animate, object parameter2, object mensaje = null) where TViewModel : IViewModelCrud
 		{
 			await this.InternalNavigateToPopupAsync<TViewModel>(id, parameter, animate, parameter2, mensaje);
 		}
@@ -294,6 +295,9 @@ namespace Rendara.XamarinNavigationService
 							// for a stack of 5 with a match at 1, it removes indexes 3, 2 and 1.
 							for (int j = mainPage.Detail.Navigation.NavigationStack.Count - 2; j >= i; j--)
 							{
+								// The matched page's view model is disposed above; each page between goes with its own.
+								if (j > i && mainPage.Detail.Navigation.NavigationStack[j].BindingContext is IViewModelBase paginaViewModelBase)
+									paginaViewModelBase.Dispose();
 								//Remove All paginas ad detailPage
 								mainPage.Detail.Navigation.RemovePage(mainPage.Detail.Navigation.NavigationStack[j]);
 							}

@@ -210,35 +210,34 @@ namespace Rendara.XamarinServiciosWeb
         /// <summary>
         /// Método para hacer una petición delete a un servicio.
         /// </summary>
-        /// <typeparam name="T">Tipo del objeto a devolver.</typeparam>
+        /// <typeparam name="T">Tipo del objeto de la respuesta.</typeparam>
         /// <typeparam name="S">Tipo del objeto a enviar.</typeparam>
         /// <param name="urlServicio">Ruta del servicio.</param>
         /// <param name="token">Token de acceso a los servicios.</param>
         /// <param name="content">Objeto a enviar.</param>
         /// <param name="baseEndpoint">Bd Endpoint base</param>
-        /// <returns>Devuelve una respuesta con el objeto.</returns>
-        public async Task<T> DeleteAsyncV2<T, S>(string urlServicio, string token, S content = default(S), string baseEndpoint = null)
+        /// <returns>Devuelve si se ha borrado.</returns>
+        public async Task<bool> DeleteAsyncV2<T, S>(string urlServicio, string token, S content = default(S), string baseEndpoint = null)
         {
-            // The V2 delete goes through AfterRequestDelete, which returns a boxed bool. Any T
-            // other than bool or object makes this cast throw InvalidCastException.
-            return (T)await DeleteAsync<T, S>(urlServicio, token, content, TypeService.Response, baseEndpoint);
+            // The V2 delete goes through AfterRequestDelete, which returns a boxed bool whatever T
+            // is; T only types the envelope that is read.
+            return (bool)await DeleteAsync<T, S>(urlServicio, token, content, TypeService.Response, baseEndpoint);
         }
 
         /// <summary>
         /// Método para hacer una petición delete a un servicio.
         /// </summary>
-        /// <typeparam name="T">Tipo del objeto a devolver.</typeparam>
+        /// <typeparam name="T">Tipo del objeto de la respuesta.</typeparam>
         /// <typeparam name="S">Tipo del objeto a enviar.</typeparam>
         /// <param name="urlServicio">Ruta del servicio.</param>
         /// <param name="token">Token de acceso a los servicios.</param>
         /// <param name="content">Objeto a enviar.</param>
         /// <param name="baseEndpoint">Bd Endpoint base</param>
-        /// <returns>Devuelve una respuesta con el objeto.</returns>
-        public async Task<T> DeleteAsyncV3<T, S>(string urlServicio, string token, S content = default(S), string baseEndpoint = null)
+        /// <returns>Devuelve si se ha borrado.</returns>
+        public async Task<bool> DeleteAsyncV3<T, S>(string urlServicio, string token, S content = default(S), string baseEndpoint = null)
         {
-            // The same rule applies here: AfterRequestDelete returns a bool, so T has to be bool
-            // or object.
-            return (T)await DeleteAsync<T, S>(urlServicio, token, content, TypeService.NoResponse, baseEndpoint);
+            // The same rule applies here: AfterRequestDelete returns a bool whatever T is.
+            return (bool)await DeleteAsync<T, S>(urlServicio, token, content, TypeService.NoResponse, baseEndpoint);
         }
 
         /// <summary>
@@ -265,9 +264,9 @@ namespace Rendara.XamarinServiciosWeb
         /// <returns>Devuelve una respuesta con el objeto.</returns>
         public async Task<bool> DeleteAsyncV3(string urlServicio, string token, IDictionary<string, string> parameters = null, string baseEndpoint = null)
         {
-            // NoResponse reads the body as JSON; a body that is not a JSON boolean, including an
-            // empty one, fails deserialization or the bool cast.
-            return (bool)await DeleteAsync<bool>(urlServicio, token, parameters, TypeService.NoResponse, baseEndpoint);
+            // NoResponse reads the body as JSON; an empty body reads as null, and after a success
+            // status that is a delete done.
+            return (bool)(await DeleteAsync<bool?>(urlServicio, token, parameters, TypeService.NoResponse, baseEndpoint) ?? true);
         }
 
         /// <summary>
@@ -345,9 +344,9 @@ namespace Rendara.XamarinServiciosWeb
             BeforeRequest<S>(urlServicio, content, baseEndpoint);
             ResponseMessage = await _retryPolicy.ExecuteAsync(async () =>
             {
-                // No request body is sent, so content is never serialized. BeforeRequest only adds
+                // The content, when given, goes as the body, as in PostAsync; BeforeRequest also adds
                 // it to the query when S is IDictionary<string, string>.
-                return await _httpClient.DeleteAsync(RequestUri);
+                return await _httpClient.SendAsync(new HttpRequestMessage(HttpMethod.Delete, RequestUri) { Content = content == null ? null : CreateHttpContent(content) });
             });
 
             var responseObject = await AfterRequestDelete<T>(tipo);
@@ -394,9 +393,9 @@ namespace Rendara.XamarinServiciosWeb
             // Anything other than IDictionary<string, string> becomes null here, so POST and
             // DELETE bodies never end up in the query string.
             var dictionaryParameters = parameters as IDictionary<string, string>;
-            // Setting Query replaces any query that was already in urlServicio, and a null
-            // dictionary sets it to empty.
-            uriBuilder.Query = CreateQueryString(dictionaryParameters);
+            // The query already in urlServicio is kept, and the dictionary's parameters are added
+            // to it.
+            uriBuilder.Query = CreateQueryString(dictionaryParameters, uriBuilder.Query);
 
             return uriBuilder.Uri;
         }
@@ -405,17 +404,18 @@ namespace Rendara.XamarinServiciosWeb
         /// Método para crear el string de parámetros de la url a partir de un diccionario con los parámetros.
         /// </summary>
         /// <param name="param">Diccionario con los parámetros</param>
+        /// <param name="query">Parámetros que ya lleva la url del servicio</param>
         /// <returns></returns>
-        private string CreateQueryString(IDictionary<string, string> param)
+        private string CreateQueryString(IDictionary<string, string> param, string query)
         {
             if (param == null)
             {
-                return string.Empty;
+                return query.TrimStart('?');
             }
 
-            // ParseQueryString(string.Empty) returns a collection whose ToString URL-encodes keys
-            // and values, for example "a b" becomes "a+b".
-            var queryString = HttpUtility.ParseQueryString(string.Empty);
+            // ParseQueryString returns a collection with the query's parameters whose ToString
+            // URL-encodes keys and values, for example "a b" becomes "a+b".
+            var queryString = HttpUtility.ParseQueryString(query);
 
             foreach (string key in param.Keys)
             {
@@ -489,9 +489,9 @@ namespace Rendara.XamarinServiciosWeb
             if (tipo == TypeService.Response)
             {
                 var objetoResult = JsonConvert.DeserializeObject<Response<T>>(await ResponseMessage.Content.ReadAsStringAsync());
-                // The response body is not used beyond the success flag, and a null body
-                // deserializes to null, which makes this access throw.
-                if (objetoResult.success)
+                // The response body is not used beyond the success flag; an empty body
+                // deserializes to null, and after a success status that is a delete done.
+                if (objetoResult == null || objetoResult.success)
                     responseObject = true;
             }
 

@@ -49,9 +49,8 @@ namespace Rendara.XamarinServiciosWebExtension
         {
             IResponse<List<Object>> response = new Response<List<Object>>();
 
-            // When the device is offline or the server check fails, the call is skipped and no
-            // exception is thrown, so the default empty Response is unwrapped, and its response
-            // value is returned as if the call had succeeded.
+            // When the device is offline or the server check fails, the call is skipped and that
+            // is thrown as a failure, as a server error is.
             if (await ComprobarConexion()) //Comprobar si hay conexion en el dispositivo
             { //Si es true
                 response = await instance(); //Obtener la respuesta del servidor
@@ -71,6 +70,8 @@ namespace Rendara.XamarinServiciosWebExtension
                     throw new Exception(response.message);
                 }
             }
+            else
+                throw new Exception("Sin conexion"); //Sin conexion con el servidor
 
             return response.response; //Retornar el objetos
         }
@@ -96,6 +97,8 @@ namespace Rendara.XamarinServiciosWebExtension
                     throw new Exception(respuesta.message);
                 }
             }
+            else
+                throw new Exception("Sin conexion"); //Sin conexion con el servidor
 
             return respuesta.response; //Retornar el objeto
         }
@@ -160,9 +163,8 @@ namespace Rendara.XamarinServiciosWebExtension
         public async Task<List<Object>> ExecServiceBaseV3<Object>(Func<Task<List<Object>>> instance)
         {
             List<Object> responseSW = null;
-            // When there is no connection, the service call never runs and this returns null, the
-            // same value a failed call yields in GetServiceBaseV3 with thrwoException false, so
-            // callers cannot tell offline from failure.
+            // When there is no connection, the service call never runs and that is thrown as a
+            // failure, so GetServiceBaseV3 returns null or throws, as for a failed call.
             if (await ComprobarConexion()) //Comprobar si hay conexion en el dispositivo
             {
                 responseSW = await instance(); //Obtener la respuesta del server
@@ -183,6 +185,8 @@ namespace Rendara.XamarinServiciosWebExtension
                     throw new Exception(instance?.Method?.ReflectedType?.FullName?.ToString());
                 }
             }
+            else
+                throw new Exception("Sin conexion"); //Sin conexion con el servidor
             return responseSW; //Retornar el objetos
         }
 
@@ -190,8 +194,7 @@ namespace Rendara.XamarinServiciosWebExtension
         {
             Object responseSW = default(Object);
 
-            // When offline this returns default(Object), so for a value type like bool it returns
-            // false without calling the server or throwing.
+            // When offline the server is not called and that is thrown as a failure.
             if (await ComprobarConexion()) //Comprobar si hay conexion en el dispositivo
             {
                 responseSW = await instance(); //Obtener la respuesta del server
@@ -211,6 +214,8 @@ namespace Rendara.XamarinServiciosWebExtension
                     throw new Exception(instance?.Method?.ReflectedType?.FullName?.ToString());
                 }
             }
+            else
+                throw new Exception("Sin conexion"); //Sin conexion con el servidor
 
             return responseSW; //Retornar el objetos
         }
@@ -323,9 +328,9 @@ namespace Rendara.XamarinServiciosWebExtension
         {
             try
             {
-                // A message that is not a JObject becomes null here and is still posted as the
-                // body.
-                var jsonMessage = message as JObject;
+                // A message that is not a JObject, such as a model or a dictionary, is turned into
+                // one.
+                var jsonMessage = message as JObject ?? JObject.FromObject(message);
                 // The token is taken from the argument, not from GetToken, so a subclass override
                 // of GetToken does not apply to e-mail.
                 return await ExecServiceBaseV3(() => Instance.PostAsyncV3<bool, JObject>(uri, token, jsonMessage));
@@ -333,9 +338,7 @@ namespace Rendara.XamarinServiciosWebExtension
             catch (Exception ex)
             {
                 this.Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "EnvioEmail", ex.Message);
-                // Any failure, including a missing connection check failure, gives false; since
-                // offline returns default(bool) without throwing, false also covers the offline
-                // case.
+                // Any failure, including a failed connection check, gives false.
                 return false;
             }
 

@@ -196,6 +196,10 @@ namespace BravoVia.Tests
             var leido = new MemoryStream();
             (await imagen.Stream(CancellationToken.None)).CopyTo(leido);
             Assert.Equal(datos, leido.ToArray());
+            // Loaded again, as when the view is drawn anew, the image gives the same bytes.
+            leido = new MemoryStream();
+            (await imagen.Stream(CancellationToken.None)).CopyTo(leido);
+            Assert.Equal(datos, leido.ToArray());
         }
 
         [Fact]
@@ -241,6 +245,22 @@ namespace BravoVia.Tests
 
             Assert.True(await S.EnvioEmail("cuerpo", "asunto", "ana@bodega.es", new[] { "luis@bodega.es" }, token));
             Assert.False(await S.EnvioEmail("cuerpo", "asunto", "ana@bodega.es", new[] { "luis@bodega.es" }, "caducado"));
+            // The web service takes a model as the message too, not only a JObject.
+            var mensaje = new { mailItem = new System.Net.Mail.MailMessage("ana@bodega.es", "luis@bodega.es", "asunto", "cuerpo"), origen = 1 };
+            Assert.True(await Locator.Instance.Resolve<Rendara.XamarinServiciosWebExtensionBase.IBaseWebService>().EnvioEmail("/api/v3/comunicacion/sendemail", token, mensaje));
+        }
+
+        [Fact]
+        public async Task ServicioWeb_SinConexion_DaNullOLanzaSiSePideLaExcepcion()
+        {
+            var puerto = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            puerto.Start();
+            Environment.SetEnvironmentVariable("BRAVOVIA_API_URL", "http://127.0.0.1:" + ((System.Net.IPEndPoint)puerto.LocalEndpoint).Port);
+            puerto.Stop();
+            var servicio = new BravoVia.Services.WebService.WebService();
+
+            Assert.Null(await servicio.GetServiceBaseV2(() => servicio.Instance.GetTokenUsuario("t"), false));
+            await Assert.ThrowsAnyAsync<Exception>(() => servicio.GetServiceBaseV2(() => servicio.Instance.GetTokenUsuario("t"), true));
         }
     }
 }
