@@ -669,8 +669,7 @@ namespace Rendara.Utils
             try
             {
                 byte[] arrayByte = ConvertFromStringToArrayByte(cadena);
-                // Calls the byte[] overload of the same name.
-                return ConvertFromStringToSKBitmap(arrayByte);
+                return ConvertFromArrayByteToSKBitmap(arrayByte);
             }
             catch (Exception)
             {
@@ -678,7 +677,7 @@ namespace Rendara.Utils
             return bitmap;
         }
 
-        public SKBitmap ConvertFromStringToSKBitmap(byte[] arrayByte)
+        public SKBitmap ConvertFromArrayByteToSKBitmap(byte[] arrayByte)
         {
             SKBitmap bitmap = null;
             try
