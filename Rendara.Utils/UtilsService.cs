@@ -559,13 +559,10 @@ namespace Rendara.Utils
                     JObject parametros = new JObject();
                     // The whole MailMessage is serialized by Newtonsoft.Json into the "mailItem"
                     // field and posted with the caller's token. "origen" is always 1.
-                    JToken token1 = JToken.FromObject(mail);
-                    parametros.Add("mailItem", token1);
-                    JToken token2 = JToken.FromObject(1);
-                    parametros.Add("origen", token2);
+                    parametros.Add("mailItem", JToken.FromObject(mail));
+                    parametros.Add("origen", JToken.FromObject(1));
 
-                    var result = await Locator.Instance.Resolve<IBaseWebService>().EnvioEmail("/api/v3/comunicacion/sendemail", token, parametros);
-                    return result;
+                    return await Locator.Instance.Resolve<IBaseWebService>().EnvioEmail("/api/v3/comunicacion/sendemail", token, parametros);
                 }
                 catch (Exception ex)
                 {
@@ -795,10 +792,10 @@ namespace Rendara.Utils
             {
                 // The extension decides the content type. It is matched case-sensitively against
                 // MimeTypesEnum names, so ".JPG" is refused.
-                var type = Path.GetExtension(nombreImage);
-                if (string.IsNullOrEmpty(type)) return false;
+                var extension = Path.GetExtension(nombreImage);
+                if (string.IsNullOrEmpty(extension)) return false;
 
-                var format = GetFormat(type);
+                var format = GetFormat(extension);
                 if (string.IsNullOrEmpty(format)) return false;
 
                 if (file != null && file.Count() > 0)
@@ -848,9 +845,9 @@ namespace Rendara.Utils
                     extension = extension.Remove(0, 1);
                     // FirstOrDefault returns bin (0) when nothing matches, so the name is compared
                     // again to tell a real ".bin" from no match.
-                    var protocol = Enum.GetValues(typeof(MimeTypesEnum)).OfType<MimeTypesEnum>().FirstOrDefault(o => o.ToString() == extension);
-                    if (protocol.ToString() == extension) return GetDescription(protocol);
-                    throw new ArgumentException(string.Format("Formato de extensión no reconocido"));
+                    var mimeType = Enum.GetValues(typeof(MimeTypesEnum)).OfType<MimeTypesEnum>().FirstOrDefault(o => o.ToString() == extension);
+                    if (mimeType.ToString() == extension) return GetDescription(mimeType);
+                    throw new ArgumentException("Formato de extensión no reconocido");
                 }
             }
             catch (Exception ex)
