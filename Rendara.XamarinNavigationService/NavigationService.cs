@@ -288,8 +288,8 @@ namespace Rendara.XamarinNavigationService
 						var currentPage = mainPage.Detail.Navigation.NavigationStack[i];
 						if (currentPage.GetType() == page.GetType())
 						{
-							if (currentPage.BindingContext is IViewModelBase currenPageViewModelBase)
-								currenPageViewModelBase.Dispose();
+							if (currentPage.BindingContext is IViewModelBase currentPageViewModel)
+								currentPageViewModel.Dispose();
 
 							// Removes from the top down so the indexes still to visit stay valid;
 							// for a stack of 5 with a match at 1, it removes indexes 3, 2 and 1.
