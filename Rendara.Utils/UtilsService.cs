@@ -666,7 +666,8 @@ namespace Rendara.Utils
             try
             {
                 byte[] arrayByte = ConvertFromStringToArrayByte(cadena);
-                return ConvertFromArrayByteToSKBitmap(arrayByte);
+                // Calls the byte[] overload of the same name.
+                return ConvertFromStringToSKBitmap(arrayByte);
             }
             catch (Exception)
             {
@@ -674,7 +675,7 @@ namespace Rendara.Utils
             return bitmap;
         }
 
-        public SKBitmap ConvertFromArrayByteToSKBitmap(byte[] arrayByte)
+        public SKBitmap ConvertFromStringToSKBitmap(byte[] arrayByte)
         {
             SKBitmap bitmap = null;
             try

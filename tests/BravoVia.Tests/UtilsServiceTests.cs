@@ -215,7 +215,7 @@ namespace BravoVia.Tests
             var bmp = S.ConvertFromStringToSKBitmap(Convert.ToBase64String(png));
             Assert.Equal((3, 2, SKColors.Red), (bmp.Width, bmp.Height, bmp.GetPixel(2, 1)));
             Assert.Null(S.ConvertFromStringToSKBitmap("no es base64"));
-            Assert.Null(S.ConvertFromArrayByteToSKBitmap(new byte[] { 1, 2, 3 }));
+            Assert.Null(S.ConvertFromStringToSKBitmap(new byte[] { 1, 2, 3 }));
         }
 
         [Theory]
