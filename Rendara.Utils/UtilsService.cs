@@ -562,7 +562,7 @@ namespace Rendara.Utils
                     parametros.Add("mailItem", JToken.FromObject(mail));
                     parametros.Add("origen", JToken.FromObject(1));
 
-                    return await Locator.Instance.Resolve<IBaseWebService>().EnvioEmail("/api/v3/comunicacion/sendemail", token, parametros);
+                    return await Locator.Instance.Resolve<IBaseWebService>().EnvioEmail(Rendara.XamarinServiciosWebExtension.UrlServices.URI_SERVICIO_MAIL, token, parametros);
                 }
                 catch (Exception ex)
                 {
