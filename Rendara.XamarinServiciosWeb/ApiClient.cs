@@ -295,9 +295,7 @@ namespace Rendara.XamarinServiciosWeb
                 return await _httpClient.GetAsync(RequestUri, HttpCompletionOption.ResponseHeadersRead);
             });
 
-            var responseObject = await AfterRequest<T>(tipo);
-
-            return responseObject;
+            return await AfterRequest<T>(tipo);
         }
 
         /// <summary>
@@ -322,9 +320,7 @@ namespace Rendara.XamarinServiciosWeb
                 return await _httpClient.PostAsync(RequestUri, CreateHttpContent(content));
             });
 
-            var responseObject = await AfterRequest<T>(tipo);
-
-            return responseObject;
+            return await AfterRequest<T>(tipo);
         }
 
         /// <summary>
@@ -349,9 +345,7 @@ namespace Rendara.XamarinServiciosWeb
                 return await _httpClient.SendAsync(new HttpRequestMessage(HttpMethod.Delete, RequestUri) { Content = content == null ? null : CreateHttpContent(content) });
             });
 
-            var responseObject = await AfterRequestDelete<T>(tipo);
-
-            return responseObject;
+            return await AfterRequestDelete<T>(tipo);
         }
 
         /// <summary>
@@ -373,9 +367,7 @@ namespace Rendara.XamarinServiciosWeb
                 return await _httpClient.DeleteAsync(RequestUri);
             });
 
-            var responseObject = await AfterRequest<T>(tipo);
-
-            return responseObject;
+            return await AfterRequest<T>(tipo);
         }
 
         /// <summary>
@@ -591,9 +583,7 @@ namespace Rendara.XamarinServiciosWeb
         public async Task<bool> ComprobarConexion()
         {
             // Obtenemos resultado de la conexión
-            bool result = await GetAsyncV3<bool>("/api/v3/conexion/", string.Empty);
-
-            return result;
+            return await GetAsyncV3<bool>("/api/v3/conexion/", string.Empty);
         }
         #endregion
     }
