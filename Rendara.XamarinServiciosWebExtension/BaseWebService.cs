@@ -62,7 +62,7 @@ namespace Rendara.XamarinServiciosWebExtension
                         {
                             // The log call sits in its own try so that a logging failure never
                             // replaces the server error thrown below.
-                            var data = $"Method = {instance?.Method?.Name.ToString()} \n Code = {response.code} \n Message = {response.message}";
+                            var data = $"Method = {instance?.Method?.Name} \n Code = {response.code} \n Message = {response.message}";
                             this.Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "ExecServiceBase", data);
                         }
                         catch (Exception) { }
@@ -89,7 +89,7 @@ namespace Rendara.XamarinServiciosWebExtension
                     {
                         try
                         {
-                            var detalle = $"Method = {instance?.Method?.Name.ToString()} \n Code = {respuesta.code} \n Message = {respuesta.message}";
+                            var detalle = $"Method = {instance?.Method?.Name} \n Code = {respuesta.code} \n Message = {respuesta.message}";
                             this.Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "GetServiceBaseV2", detalle);
                         }
                         catch (Exception) { }
@@ -120,7 +120,7 @@ namespace Rendara.XamarinServiciosWebExtension
             {
                 // With thrwoException true, a new Exception carrying only the message is thrown,
                 // so the original type and stack trace are lost to the caller.
-                this.Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = {instance?.Method?.Name.ToString()} ", ex);
+                this.Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = {instance?.Method?.Name} ", ex);
                 // Si thrwoException == true -> lanza la instancia a la capa estatus
                 if (thrwoException)
                 {
@@ -147,7 +147,7 @@ namespace Rendara.XamarinServiciosWebExtension
             }
             catch (Exception ex)
             {
-                this.Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = {instance?.Method?.Name.ToString()} ", ex);
+                this.Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV2 - Method = {instance?.Method?.Name} ", ex);
                 // Si thrwoException == true -> lanza la instancia a la capa estatus
                 if (thrwoException)
                 {
@@ -175,14 +175,14 @@ namespace Rendara.XamarinServiciosWebExtension
                     {
                         try
                         {
-                            this.Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "ExecServiceBaseV3", $"Message = {instance?.Method?.Name.ToString()}");
+                            this.Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "ExecServiceBaseV3", $"Message = {instance?.Method?.Name}");
                         }
                         catch (Exception) { }
                     }
                     // The exception message is the full name of the type that declares the
                     // delegate's method, not a server message, so GetServiceBaseV3 logs and
                     // rethrows that type name.
-                    throw new Exception(instance?.Method?.ReflectedType?.FullName?.ToString());
+                    throw new Exception(instance?.Method?.ReflectedType?.FullName);
                 }
             }
             else
@@ -207,11 +207,11 @@ namespace Rendara.XamarinServiciosWebExtension
                     {
                         try
                         {
-                            this.Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "GetServiceBaseV3", $"Message = {instance?.Method?.Name.ToString()}");
+                            this.Log.WriteLog(LevelLog.ERROR, typeof(BaseWebService).ToString(), "GetServiceBaseV3", $"Message = {instance?.Method?.Name}");
                         }
                         catch (Exception) { }
                     }
-                    throw new Exception(instance?.Method?.ReflectedType?.FullName?.ToString());
+                    throw new Exception(instance?.Method?.ReflectedType?.FullName);
                 }
             }
             else
@@ -236,7 +236,7 @@ namespace Rendara.XamarinServiciosWebExtension
             }
             catch (Exception ex)
             {
-                this.Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = {instance?.Method?.Name.ToString()} ", ex);
+                this.Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = {instance?.Method?.Name} ", ex);
                 // Si thrwoException == true -> lanza la instancia a la capa estatus
                 if (thrwoException)
                 {
@@ -263,7 +263,7 @@ namespace Rendara.XamarinServiciosWebExtension
             }
             catch (Exception ex)
             {
-                this.Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = {instance?.Method?.Name.ToString()} ", ex);
+                this.Log.WriteLogErr(typeof(BaseWebService).ToString(), $"GetServiceBaseV3 - Method = {instance?.Method?.Name} ", ex);
                 // Si thrwoException == true -> lanza la instancia a la capa estatus
                 if (thrwoException)
                 {
