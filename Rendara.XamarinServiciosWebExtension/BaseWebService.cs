@@ -33,7 +33,7 @@ namespace Rendara.XamarinServiciosWebExtension
         public BaseWebService()
         {
             // Log may resolve to null; the Exec methods check it, but the GetServiceBase catch
-            // blocks, ComprobarConexion's outer path and EnvioEmail call it directly.
+            // blocks and EnvioEmail call it directly.
             this.Log = Locator.Instance.Resolve<ILogManager>();
         }
 
