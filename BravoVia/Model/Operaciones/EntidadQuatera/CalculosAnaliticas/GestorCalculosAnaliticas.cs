@@ -24,11 +24,11 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera.CalculosAnaliticas
 		/// destination containers. An enum value without a dictionary entry throws
 		/// KeyNotFoundException.
 		/// </summary>
-		public static AnaliticaValorEntity Calcular(TipoOperacionTipoAnaliticaEntity TiposAnaliticas, OperacionEnvaseEntity operacionOrigen, AnaliticaValorEntity analiticaOrigen, OperacionEnvaseEntity operacionDestino, AnaliticaValorEntity analiticaDestino)
+		public static AnaliticaValorEntity Calcular(TipoOperacionTipoAnaliticaEntity tipoAnalitica, OperacionEnvaseEntity operacionOrigen, AnaliticaValorEntity analiticaOrigen, OperacionEnvaseEntity operacionDestino, AnaliticaValorEntity analiticaDestino)
 		{
 			// A null CalculoAPartirOrigen falls back to SinEspecificar, so analysis types with no
 			// configured calculation still get a result instead of a lookup failure.
-			TipoCalculoAnaliticaAPartirOrigen tipoCalculoAnaliticaAPartirOrigen = (TipoCalculoAnaliticaAPartirOrigen)(TiposAnaliticas.CalculoAPartirOrigen ?? TipoCalculoAnaliticaAPartirOrigen.SinEspecificar);
+			TipoCalculoAnaliticaAPartirOrigen tipoCalculoAnaliticaAPartirOrigen = tipoAnalitica.CalculoAPartirOrigen ?? TipoCalculoAnaliticaAPartirOrigen.SinEspecificar;
 			return CalculosTypeDictionary[tipoCalculoAnaliticaAPartirOrigen].Calcular(operacionOrigen, analiticaOrigen, operacionDestino, analiticaDestino);
 		}
 	}
