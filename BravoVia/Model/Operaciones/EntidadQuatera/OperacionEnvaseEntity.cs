@@ -205,7 +205,7 @@ namespace BravoVia.Model.Operaciones.EntidadQuatera
       {
         // A zero quantity shows the label with no number, so 0 is rendered as blank rather than
         // "0".
-        if (_volumenTrasiego == 0 || _volumenTrasiego == 0)
+        if (_volumenTrasiego == 0)
         {
           return $"{AppResource.CantidadMovimiento} {string.Empty}";
         }
