@@ -46,7 +46,7 @@ namespace BravoVia.Model.EntidadesQuatera.Envases
         private string _codigoProducto;
         private string _numeroLote;
         private int? _idLote;
-        private LoteEntity _lote;
+        private LoteEntity _loteEntity;
         private decimal? _cantidadActual;
         private DateTime? _fechaInicializacion;
         private ObservableCollection<EnvaseAnaliticaEntity> _analiticasValores;
@@ -276,10 +276,10 @@ namespace BravoVia.Model.EntidadesQuatera.Envases
         [JsonIgnore]
         public LoteEntity LoteEntity
         {
-            get { return _lote; }
+            get { return _loteEntity; }
             set
             {
-                _lote = value;
+                _loteEntity = value;
                 OnPropertyChanged(nameof(LoteEntity));
             }
         }
