@@ -20,7 +20,7 @@ namespace BravoVia.ViewModels.Opciones
     public class OpcionesViewModel : Rendara.XamarinViewModels.ViewModelCrud<EntidadDominioBaseConId>
     {
         private readonly IWebService WebService;
-        public string NumeroDispositivoFrontal => string.Format(AppResource.ConfiguracionMayus + " - " + GlobalValues.NUMERODISPOSITIVOFRONTAL, Array.Empty<object>());
+        public string NumeroDispositivoFrontal => string.Format(AppResource.ConfiguracionMayus + " - " + GlobalValues.NUMERODISPOSITIVOFRONTAL);
         public System.Windows.Input.ICommand Diagnosticar { get; set; }
         public OpcionesViewModel() : base()
         {
@@ -46,11 +46,11 @@ namespace BravoVia.ViewModels.Opciones
                 if (await WebService.ComprobarConexion())
                 {
                     DiagnosticoService dService = new DiagnosticoService();
-                    string objPath = DependencyService.Get<ISqliteClientService>().GetPath();
+                    string dbPath = DependencyService.Get<ISqliteClientService>().GetPath();
                     // The file name is taken as the text after the last '/'; a path with no '/'
                     // yields the whole path.
-                    string file = objPath.Split('/').Last();
-                    var resultado = await dService.EnviarDatosDiagnostico(GlobalValues.NOMBREAPPAZURE, file, objPath, GlobalValues.Suscripcion, GlobalValues.NUMERODISPOSITIVOFRONTAL);
+                    string file = dbPath.Split('/').Last();
+                    var resultado = await dService.EnviarDatosDiagnostico(GlobalValues.NOMBREAPPAZURE, file, dbPath, GlobalValues.Suscripcion, GlobalValues.NUMERODISPOSITIVOFRONTAL);
                     if (resultado)
                     {
                         _dialogService.ShowSplash(AppResource.DiagnosticoOK);
