@@ -249,15 +249,15 @@ namespace BravoVia.Services.WebService
             try
             {
                 CrearNuevoRestClient();
-                var Iresponse = await Instance.Login(credenciales);
-                if (!Iresponse.success)
+                var loginResponse = await Instance.Login(credenciales);
+                if (!loginResponse.success)
                 {
                     if (Log != null)
                     {
                         try
                         {
-                            Log.WriteLog(Rendara.XamarinLogBase.LevelLog.ERROR, typeof(WebService).ToString(), "ValidateCredenciales", "Message = " + Iresponse.message
-                                + "\n Response = " + Iresponse.response);
+                            Log.WriteLog(Rendara.XamarinLogBase.LevelLog.ERROR, typeof(WebService).ToString(), "ValidateCredenciales", "Message = " + loginResponse.message
+                                + "\n Response = " + loginResponse.response);
                         }
                         catch (Exception e)
                         {
@@ -270,7 +270,7 @@ namespace BravoVia.Services.WebService
                 }
                 else
                 {
-                    GlobalValues.Token = Iresponse.response;
+                    GlobalValues.Token = loginResponse.response;
                     GlobalValues.TokenUsuario = await GetTokenUsuario(GlobalValues.Token);
                     if (GlobalValues.TokenUsuario == null) return false;
                 }
