@@ -69,8 +69,8 @@ namespace BravoVia
 
         private void InitNavigation()
         {
-            var locator = Locator.Instance.Resolve<Rendara.XamarinNavigationServiceBase.INavigationService>();
-            locator.NavigateToStart();
+            var navigationService = Locator.Instance.Resolve<Rendara.XamarinNavigationServiceBase.INavigationService>();
+            navigationService.NavigateToStart();
         }
 
         private void InicializarLog()
