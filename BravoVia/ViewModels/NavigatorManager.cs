@@ -31,9 +31,9 @@ namespace BravoVia.ViewModels
         /// </summary>
         private void ConfigValues()
         {
-            Rendara.UtilsBase.IUtilsService ut = Locator.Instance.Resolve<Rendara.UtilsBase.IUtilsService>();
-			Rendara.XamarinNavigationService.ConfigValues.NavigationViewBarBackgroundColor = (Color)ut.GetResourceValue("Azul");
-            Rendara.XamarinNavigationService.ConfigValues.NavigationViewBarTextColor = (Color)ut.GetResourceValue("Blanco");
+            Rendara.UtilsBase.IUtilsService utilsService = Locator.Instance.Resolve<Rendara.UtilsBase.IUtilsService>();
+			Rendara.XamarinNavigationService.ConfigValues.NavigationViewBarBackgroundColor = (Color)utilsService.GetResourceValue("Azul");
+            Rendara.XamarinNavigationService.ConfigValues.NavigationViewBarTextColor = (Color)utilsService.GetResourceValue("Blanco");
 			// Login is the start page, and LoginView is listed among the simple pages.
 			Rendara.XamarinNavigationService.ConfigValues.StartPageViewModelType = typeof(LoginViewModel);
 			Rendara.XamarinNavigationService.ConfigValues.SimplePageViewTypes = new List<System.Type>()
