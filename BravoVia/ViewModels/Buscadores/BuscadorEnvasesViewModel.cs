@@ -23,13 +23,13 @@ namespace BravoVia.ViewModels.Buscadores
             try
             {
                 this.InitOcupado(Resources.AppResource.Cargando);
-                var _parameter = new CustomParam()
+                var parameter = new CustomParam()
                 {
                     ParamName = "SelectedItem",
                     Params = this.SelectedItem,
                 };
 
-                await this._navigationService.NavigateToAsync<FichaEnvaseViewModel>(_parameter);
+                await this._navigationService.NavigateToAsync<FichaEnvaseViewModel>(parameter);
 
             }
             finally

@@ -172,12 +172,12 @@ namespace BravoVia.ViewModels.Localizacion
             try
             {
                 InitOcupado(Resources.AppResource.Cargando);
-                    var _parameter = new Rendara.XamarinNavigationServiceBase.CustomParam()
+                    var parameter = new Rendara.XamarinNavigationServiceBase.CustomParam()
                     {
                         ParamName = "SelectedItem",
                         Params = obj,
                     };
-                    await this._navigationService.NavigateToAsync<FichaEnvaseViewModel>(_parameter);
+                    await this._navigationService.NavigateToAsync<FichaEnvaseViewModel>(parameter);
             }
             catch (Exception e)
             {
