@@ -1270,10 +1270,10 @@ namespace BravoVia.ViewModels.Planificacion
             {
                 InitOcupado(AppResource.Cargando);
 
-                var almacenEntity = await WebService.GetAllAlmacenes();
+                var almacenes = await WebService.GetAllAlmacenes();
 
 
-                AlmacenEntityList = new ObservableCollection<AlmacenEntity>(almacenEntity);
+                AlmacenEntityList = new ObservableCollection<AlmacenEntity>(almacenes);
             }
             finally
             {
@@ -1287,11 +1287,11 @@ namespace BravoVia.ViewModels.Planificacion
             {
                 InitOcupado(AppResource.Cargando);
 
-                IEnumerable<TipoOperacionEntity> operacionEntity = await WebService.GetAllTipoOperacion();
+                IEnumerable<TipoOperacionEntity> tiposOperacion = await WebService.GetAllTipoOperacion();
 
                 // Types are sorted by name, which decides the FirstOrDefault fallback in
                 // TipoOperacionDefault.
-                TipoOperacionEntityList = operacionEntity.OrderBy(tp => tp.Nombre).ToList();
+                TipoOperacionEntityList = tiposOperacion.OrderBy(tp => tp.Nombre).ToList();
             }
             finally
             {
