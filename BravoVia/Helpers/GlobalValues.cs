@@ -7,6 +7,7 @@ using BravoVia.Model.EstadoOperacion;
 using BravoVia.Resources;
 using System.Linq;
 using BravoVia.Model.Enumerados;
+using BravoVia.Model.EntidadesQuatera.Consultas.HelperConsultas;
 
 namespace BravoVia.Helpers
 {
@@ -64,32 +65,32 @@ namespace BravoVia.Helpers
             // language change rebuilds the texts.
             EstadoOperacionEntity estadoPlanificada = new EstadoOperacionEntity
             {
-                Id = 1,
+                Id = Consulta_AGTipoEstadosOperaciones.ID_PLANIFICADA,
                 Codigo = AppResource.Planificada,
                 Nombre = AppResource.OperacionPlanificada
             };
             EstadoOperacionEntity estadoBloqueada = new EstadoOperacionEntity
             {
-                Id = 2,
+                Id = Consulta_AGTipoEstadosOperaciones.ID_BLOQUEADA,
                 Codigo = AppResource.Bloqueada,
                 Nombre = AppResource.OperacionBloqueada
             };
             EstadoOperacionEntity estadoEliminada = new EstadoOperacionEntity
             {
-                Id = 3,
+                Id = Consulta_AGTipoEstadosOperaciones.ID_ELIMINADO,
                 Codigo = AppResource.Eliminada,
                 Nombre = AppResource.OperacionEliminada
             };
             EstadoOperacionEntity estadoEnProceso = new EstadoOperacionEntity
             {
-                Id = 4,
+                Id = Consulta_AGTipoEstadosOperaciones.ID_ENPROCESO,
                 Codigo = AppResource.EnProceso,
                 Nombre = AppResource.OperacionEnProceso
             };
             // Executed uses id 99, not 5; code comparing state ids must use 99.
             EstadoOperacionEntity estadoEjecutada = new EstadoOperacionEntity
             {
-                Id = 99,
+                Id = Consulta_AGTipoEstadosOperaciones.ID_EJECUTADA,
                 Codigo = AppResource.Ejecutada,
                 Nombre = AppResource.OperacionEjecutada
             };

@@ -594,7 +594,7 @@ namespace BravoVia.ViewModels.Planificacion
             // untouched.
             EstadoOperacionesList.Remove(EstadoOperacionesList.Where(e => e.Id == 0).FirstOrDefault());
 
-            EstadoSelected = EstadoOperacionesList.Where(e => e.Id == 1).FirstOrDefault();
+            EstadoSelected = EstadoOperacionesList.Where(e => e.Id == Consulta_AGTipoEstadosOperaciones.ID_PLANIFICADA).FirstOrDefault();
         }
 
         protected override void CreateCommands()
