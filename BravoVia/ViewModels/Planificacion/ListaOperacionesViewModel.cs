@@ -338,11 +338,11 @@ namespace BravoVia.ViewModels.Planificacion
                 foreach (var item in OperacionesList)
                 {
                     var estado = item.IdEstadoOperacion;
-                    foreach (var item2 in EstadoOperacionesList)
+                    foreach (var estadoOperacion in EstadoOperacionesList)
                     {
-                        if (estado == item2.Id)
+                        if (estado == estadoOperacion.Id)
                         {
-                            item.NombreEstadoOperacion = item2.Nombre;
+                            item.NombreEstadoOperacion = estadoOperacion.Nombre;
                             item.Responsable = LoadPersonaOperacion(item);
                         }
                     }
