@@ -705,7 +705,7 @@ namespace BravoVia.ViewModels.Planificacion
                 InitOcupado(AppResource.Cargando);
                 List<string> validations = Entity.ValidateEntity().ToList();
 
-                if (validations != null && validations.ToList().Count > 0)
+                if (validations != null && validations.Count > 0)
                 {
                     await ProcessErrors(validations);
                     return false;
