@@ -594,7 +594,7 @@ namespace BravoVia.ViewModels.Planificacion
             // untouched.
             EstadoOperacionesList.Remove(EstadoOperacionesList.Where(e => e.Id == 0).FirstOrDefault());
 
-            EstadoSelected = EstadoOperacionesList.Where(e => e.Id == 1).FirstOrDefault();
+            EstadoSelected = EstadoOperacionesList.Where(e => e.Id == Consulta_AGTipoEstadosOperaciones.ID_PLANIFICADA).FirstOrDefault();
         }
 
         protected override void CreateCommands()
@@ -705,7 +705,7 @@ namespace BravoVia.ViewModels.Planificacion
                 InitOcupado(AppResource.Cargando);
                 List<string> validations = Entity.ValidateEntity().ToList();
 
-                if (validations != null && validations.ToList().Count > 0)
+                if (validations != null && validations.Count > 0)
                 {
                     await ProcessErrors(validations);
                     return false;
@@ -1270,10 +1270,10 @@ namespace BravoVia.ViewModels.Planificacion
             {
                 InitOcupado(AppResource.Cargando);
 
-                var almacenEntity = await WebService.GetAllAlmacenes();
+                var almacenes = await WebService.GetAllAlmacenes();
 
 
-                AlmacenEntityList = new ObservableCollection<AlmacenEntity>(almacenEntity);
+                AlmacenEntityList = new ObservableCollection<AlmacenEntity>(almacenes);
             }
             finally
             {
@@ -1287,11 +1287,11 @@ namespace BravoVia.ViewModels.Planificacion
             {
                 InitOcupado(AppResource.Cargando);
 
-                IEnumerable<TipoOperacionEntity> operacionEntity = await WebService.GetAllTipoOperacion();
+                IEnumerable<TipoOperacionEntity> tiposOperacion = await WebService.GetAllTipoOperacion();
 
                 // Types are sorted by name, which decides the FirstOrDefault fallback in
                 // TipoOperacionDefault.
-                TipoOperacionEntityList = operacionEntity.OrderBy(tp => tp.Nombre).ToList();
+                TipoOperacionEntityList = tiposOperacion.OrderBy(tp => tp.Nombre).ToList();
             }
             finally
             {
