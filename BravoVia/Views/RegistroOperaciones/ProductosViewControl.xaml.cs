@@ -221,10 +221,10 @@ namespace BravoVia.Views.RegistroOperaciones
         {
             // The XAML also binds Command to AddOperacionItemCommand. Assigning it here replaces
             // that binding's value on the button.
-            anadirmateriaPrimaButton.Command = new Command(() => AddOperacionItemAsync());
+            anadirmateriaPrimaButton.Command = new Command(() => AddOperacionItem());
         }
 
-        void AddOperacionItemAsync()
+        void AddOperacionItem()
         {
             // Checks run in this order: a missing warehouse reports ValidacionAlmacen; a missing or
             // not yet loaded product or a duplicate reports RecursoRepetido.
@@ -236,8 +236,8 @@ namespace BravoVia.Views.RegistroOperaciones
 
             // Repetido checks only Lista, the lines added here, not those loaded with the
             // operation. The picked line goes into Lista and comes out again when it is refused.
-            Lista.Add(HayRecurso() && CurrentProducto != null ? ConvertRecurso() : null);
-            if (!HayRecurso() || CurrentProducto == null || Repetido())
+            Lista.Add(HayProducto() && CurrentProducto != null ? ConvertProducto() : null);
+            if (!HayProducto() || CurrentProducto == null || Repetido())
             {
                 _dialogService.ShowError(AppResource.RecursoRepetido);
                 Lista.RemoveAt(Lista.Count - 1);
@@ -252,16 +252,15 @@ namespace BravoVia.Views.RegistroOperaciones
         {
             // Duplicates exist when there are fewer distinct warehouse and product pairs than items.
             // Example: (1,3), (1,3), (1,5) give 2 groups against 3 items, so Repetido returns true.
-            var flag = Lista.GroupBy(oe => new { oe.IdAlmacen, oe.IdProductoServicio }).ToList().Count() == Lista.Count();
-            return !flag;
+            return Lista.GroupBy(oe => new { oe.IdAlmacen, oe.IdProductoServicio }).ToList().Count() != Lista.Count();
         }
 
-        OperacionMateriaPrimaEntity ConvertRecurso()
+        OperacionMateriaPrimaEntity ConvertProducto()
         {
 
             // CurrentProducto and AlmacenSelected must be non-null here. IdOperacion is 0 because
             // the line is not tied to an operation yet.
-            var operacionMateriaPrima = new OperacionMateriaPrimaEntity()
+            return new OperacionMateriaPrimaEntity()
             {
                 IdProductoServicio = CurrentProducto.Id,
                 IdAlmacen = AlmacenSelected.Id,
@@ -270,8 +269,6 @@ namespace BravoVia.Views.RegistroOperaciones
                 NombreProducto = CurrentProducto.Nombre,
                 NombreAlmacen = AlmacenSelected.Codigo,
              };
-
-            return operacionMateriaPrima;
         }
 
         private void LoadData()
@@ -285,7 +282,7 @@ namespace BravoVia.Views.RegistroOperaciones
         }
 
 
-        bool HayRecurso()
+        bool HayProducto()
         {
             return IdProducto.HasValue;
         }
@@ -322,7 +319,7 @@ namespace BravoVia.Views.RegistroOperaciones
             try
             {
                 InitOcupado(AppResource.Cargando);
-                if (HayRecurso())
+                if (HayProducto())
                 {
                     var idProducto = IdProducto;
                     var producto = await _webService.GetProducto(IdProducto.Value);
