@@ -139,7 +139,7 @@ namespace BravoVia.Views.RegistroOperaciones
             _dialogService = Locator.Instance.Resolve<IDialogService>();
 
             CreateCommands();
-            listaVenta.ItemTapped += ListaEnvase_ItemTapped;
+            listaVenta.ItemTapped += ListaVenta_ItemTapped;
         }
 
         /// <summary>
@@ -422,7 +422,7 @@ namespace BravoVia.Views.RegistroOperaciones
           typeof(DestinoVentaViewControl), null,
           BindingMode.OneWay);
 
-        private void ListaEnvase_ItemTapped(object sender, ItemTappedEventArgs e)
+        private void ListaVenta_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             var selected = sender as ListView;
             if (selected != null)
@@ -445,9 +445,9 @@ namespace BravoVia.Views.RegistroOperaciones
             // with the visible list.
             Lista.Add(CurrentVentaX);
 
-            // HayEnvase only checks IdVenta, so a sale not loaded (yet) is refused by its null
+            // HayVenta only checks IdVenta, so a sale not loaded (yet) is refused by its null
             // CurrentVentaX before Repetido and ConvertOpVenta read it.
-            if (!HayEnvase() || CurrentVentaX == null || Repetido())
+            if (!HayVenta() || CurrentVentaX == null || Repetido())
             {
                 _dialogService.ShowError(BravoVia.Resources.AppResource.VentaRepetida);
                 Lista.RemoveAt(Lista.Count - 1);
@@ -466,10 +466,7 @@ namespace BravoVia.Views.RegistroOperaciones
         {
             // Grouping by Id collapses duplicates: three entries with Ids 4, 7, 4 give two groups
             // against a count of three, so the candidate is a repeat.
-            var cont = Lista.GroupBy(oe => oe.Id).ToList().Count();
-            var cont2 = Lista.Count();
-
-            return cont != cont2;
+            return Lista.GroupBy(oe => oe.Id).ToList().Count() != Lista.Count();
         }
 
         private void ResetData()
@@ -512,7 +509,7 @@ namespace BravoVia.Views.RegistroOperaciones
             }
         }
 
-        private bool HayEnvase()
+        private bool HayVenta()
         {
             return IdVenta != null;
         }
@@ -544,9 +541,9 @@ namespace BravoVia.Views.RegistroOperaciones
         {
             // The row's position in ItemsSource gives the removed line; Lista only holds the sales
             // added here, so a line loaded with the operation has no entry there.
-            var aux = ((IList<OperacionVentaEntity>)listaVenta.ItemsSource).IndexOf((sender as ImageButton).BindingContext as OperacionVentaEntity);
+            var index = ((IList<OperacionVentaEntity>)listaVenta.ItemsSource).IndexOf((sender as ImageButton).BindingContext as OperacionVentaEntity);
 
-            var op = ((IList<OperacionVentaEntity>)listaVenta.ItemsSource)[aux];
+            var op = ((IList<OperacionVentaEntity>)listaVenta.ItemsSource)[index];
             // Subtract the units of the removed sale so CantidadDestino keeps matching the sum of
             // the remaining entries.
             CantidadDestino -= (int)op.Unidades;
