@@ -150,10 +150,10 @@ namespace BravoVia.Views.RegistroOperaciones
             _dialogService = Rendara.XamarinViewModelsBase.Locator.Instance.Resolve<Rendara.XamarinDialogServiceBase.IDialogService>();
             CreateCommands();
 
-            listaCompra.ItemTapped += ListaEnvase_ItemTapped;
+            listaCompra.ItemTapped += ListaCompra_ItemTapped;
         }
 
-        private void ListaEnvase_ItemTapped(object sender, ItemTappedEventArgs e)
+        private void ListaCompra_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             var list = sender as ListView;
             if (list != null)
@@ -453,7 +453,7 @@ namespace BravoVia.Views.RegistroOperaciones
         }
 
         /// <summary>
-        /// Runs on every IdCompra assignment, including setting it to null, where HayEnvase skips
+        /// Runs on every IdCompra assignment, including setting it to null, where HayCompra skips
         /// the call and only the overlay flickers.
         /// </summary>
         private async void LoadCompra()
@@ -464,7 +464,7 @@ namespace BravoVia.Views.RegistroOperaciones
                 // list dimmed.
                 InitOcupado(AppResource.Cargando);
 
-                if (HayEnvase())
+                if (HayCompra())
                 {
                     // Only the first returned purchase is kept; an empty result, or the null a
                     // failed call answers, sets CurrentCompraX to null, which leaves the detail
@@ -488,7 +488,7 @@ namespace BravoVia.Views.RegistroOperaciones
         private void AddOperacionItem(object obj)
         {
             Lista.Add(CurrentCompraX);
-            if (!HayEnvase() || CurrentCompraX == null || Repetido())
+            if (!HayCompra() || CurrentCompraX == null || Repetido())
             {
                 _dialogService.ShowError(AppResource.CompraRepetida);
                 // The list holds the just-picked purchase as its last entry, so dropping the last
@@ -511,7 +511,7 @@ namespace BravoVia.Views.RegistroOperaciones
             CurrentCompraX = null;
         }
 
-        private bool HayEnvase()
+        private bool HayCompra()
         {
             return IdCompra.HasValue;
         }
