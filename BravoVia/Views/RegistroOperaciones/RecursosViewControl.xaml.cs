@@ -32,7 +32,7 @@ namespace BravoVia.Views.RegistroOperaciones
             IList<OperacionRecursoEntity> recursoList = newValue as IList<OperacionRecursoEntity>;
             // Any value that is not an IList of OperacionRecursoEntity leaves the list showing
             // nothing. The add and delete handlers then fail on the null ItemsSource.
-            recursosViewControl.listaEnvase.ItemsSource = recursoList;
+            recursosViewControl.listaRecursos.ItemsSource = recursoList;
 
         }
 
@@ -133,7 +133,7 @@ namespace BravoVia.Views.RegistroOperaciones
 
             CreateCommands();
 
-            listaEnvase.ItemTapped += ListaEnvase_ItemTapped;
+            listaRecursos.ItemTapped += ListaRecursos_ItemTapped;
         }
 
         private bool Repetido()
@@ -143,7 +143,7 @@ namespace BravoVia.Views.RegistroOperaciones
             return Lista.GroupBy(oe => oe.Id).ToList().Count() != Lista.Count();
         }
 
-        private void ListaEnvase_ItemTapped(object sender, ItemTappedEventArgs e)
+        private void ListaRecursos_ItemTapped(object sender, ItemTappedEventArgs e)
         {
 
             var lv = sender as ListView;
@@ -180,7 +180,7 @@ namespace BravoVia.Views.RegistroOperaciones
             }
             else
             {
-                (listaEnvase.ItemsSource as IList<OperacionRecursoEntity>).Add(ConvertRecurso());
+                (listaRecursos.ItemsSource as IList<OperacionRecursoEntity>).Add(ConvertRecurso());
                 ResetData();
             }
         }
@@ -244,20 +244,20 @@ namespace BravoVia.Views.RegistroOperaciones
 		        InitOcupado(AppResource.Cargando);
 
 		        var recurso = (OperacionRecursoEntity) ((ImageButton) sender).BindingContext;
-		        var index = ((IList<OperacionRecursoEntity>) listaEnvase.ItemsSource).IndexOf(recurso);
+		        var index = ((IList<OperacionRecursoEntity>) listaRecursos.ItemsSource).IndexOf(recurso);
 		        // IndexOf uses the list's equality check, so a row whose entity is not found in
 		        // ItemsSource yields -1 and nothing is removed.
 		        if (index >= 0)
 		        {
 			        // The index found in ItemsSource is applied to RecursoList. This holds only
 			        // while both refer to the same list, which RecursoListChanged sets up.
-			        var envase = RecursoList[index];
+			        var lineaRecurso = RecursoList[index];
 			        RecursoList.RemoveAt(index);
 
 			        // This keeps Lista matching RecursoList after a removal, dropping the last
 			        // resource with the row's IdRecurso.
-			        var enb = Lista.LastOrDefault(w => w.Id == envase.IdRecurso);
-			        if (enb != null) Lista.Remove(enb);
+			        var recursoAnadido = Lista.LastOrDefault(w => w.Id == lineaRecurso.IdRecurso);
+			        if (recursoAnadido != null) Lista.Remove(recursoAnadido);
 		        }
 	        }
 	        catch (Exception exception)
@@ -279,7 +279,7 @@ namespace BravoVia.Views.RegistroOperaciones
 	        busyIndicator.IsVisible = false;
 	        busyIndicator.IsRunning = false;
 	        busyMessage.Text = string.Empty;
-	        listaEnvase.Opacity = 1;
+	        listaRecursos.Opacity = 1;
         }
 
         void InitOcupado(string cargando)
@@ -287,7 +287,7 @@ namespace BravoVia.Views.RegistroOperaciones
 	        busyIndicator.IsVisible = true;
 	        busyIndicator.IsRunning = true;
 	        busyMessage.Text = cargando;
-	        listaEnvase.Opacity = 0.2;
+	        listaRecursos.Opacity = 0.2;
 	        busySl.IsVisible = true;
 
         }
