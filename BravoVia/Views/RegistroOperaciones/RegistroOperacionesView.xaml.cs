@@ -19,7 +19,7 @@ namespace BravoVia.Views.RegistroOperaciones
     public partial class RegistroOperacionesView : TabbedPage
     {
         #region VARIABLES
-        ContentPage cp;
+        ContentPage paginaOrigen;
         TipoOperacionEntity opSelected;
         #endregion
 
@@ -56,7 +56,7 @@ namespace BravoVia.Views.RegistroOperaciones
         private void ManageTabOrigen(IViewModelBase sender, ISearcherEntidad selectedItem)
         {
             // Keeps a reference to the origin page so it survives while removed from Children.
-            cp = OrigenTab;
+            paginaOrigen = OrigenTab;
             // Assumes the BindingContext is a RegistroOperacionesViewModel; any other type throws
             // InvalidCastException here.
             this.opSelected = ((RegistroOperacionesViewModel)this.BindingContext).TipoOperacionSelected;
