@@ -19,8 +19,7 @@ namespace BravoVia.Views.Buscadores
 				{
 						// Returns null if the resource exists but is not a DataTemplate; the key
 						// must match the XAML x:Key.
-						var template = Resources["compraEnvaseTemplate"] as DataTemplate;
-						return template;
+						return Resources["compraEnvaseTemplate"] as DataTemplate;
 				}
 		}
 }

@@ -16,8 +16,7 @@ namespace BravoVia.Views.Buscadores
         {
             // The key must match the DataTemplate x:Key in the XAML; a mismatch makes the cast
             // yield null.
-            var template = Resources["envasesTemplate"] as DataTemplate;
-            return template;
+            return Resources["envasesTemplate"] as DataTemplate;
         }
     }
 }
