@@ -29,9 +29,7 @@ namespace BravoVia.Views.Localizacion
         {
             var control = bindable as MapControl;
             if (control == null) return;
-            ImageSource imagen = (ImageSource)newValue;
-
-            control.areaMapa.Source = imagen;
+            control.areaMapa.Source = (ImageSource)newValue;
         }
 
         private static void FillMapControl(BindableObject bindable, object oldValue, object newValue)
@@ -113,7 +111,7 @@ namespace BravoVia.Views.Localizacion
 
             // Same offsets as the box, so the label starts at the zone's corner, moved inward by
             // the 10-unit margin.
-            var label = new Label()
+            return new Label()
             {
                 TranslationX = location.XCoord,
                 TranslationY = location.YCoord,
@@ -121,15 +119,13 @@ namespace BravoVia.Views.Localizacion
                 FormattedText = formated,
                 Margin=new Thickness(10)
             };
-
-            return label;
         }
 
         private BoxView ConstruirBox(LocalizacionesEntity location)
         {
             // Color must be a hex string that Color.FromHex accepts. The 0.4 opacity lets the map
             // show through and is the value the tap animation returns to.
-            var box = new BoxView()
+            return new BoxView()
             {
                 Color = Color.FromHex(location.Color),
                 TranslationX = location.XCoord,
@@ -139,8 +135,6 @@ namespace BravoVia.Views.Localizacion
                 Opacity=0.4,
                 CornerRadius=10
             };
-
-            return box;
         }
 
         public LocalizacionesEntity Localizacion
